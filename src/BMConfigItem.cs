@@ -1,0 +1,11 @@
+using System;
+
+[Serializable]
+public class BMConfigItem
+{
+    public BMConfigItem()
+    {
+    }
+
+    public int ItemId { get; set; }
+}

@@ -1,0 +1,22 @@
+/*
+ * Finds a descendant by name. It tries the parent's own Find first, then recurses depth-first into
+ * each child, and returns null when nothing matches.
+ */
+using UnityEngine;
+
+public static class TransformDeepChildExtension
+{
+    public static Transform FindDeepChild(this Transform aParent, string aName)
+    {
+        Transform result = aParent.Find(aName);
+        if (result != null)
+            return result;
+        foreach (Transform child in aParent)
+        {
+            result = child.FindDeepChild(aName);
+            if (result != null)
+                return result;
+        }
+        return null;
+    }
+}

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
 
-public delegate void ChipEventHandler(object sender, System.EventArgs e);
 
 public class ChipController : MonoBehaviour {
     public float move_speed;

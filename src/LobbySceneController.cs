@@ -136,6 +136,7 @@ public class LobbySceneController : MonoBehaviour
         ServerConnection.Instance.AddConnectionListener();
         GUIManager.Instance.AddGUIEventListener(GUIEvent.GUI_USER_VARIABLE_UPDATE_INBOX, OnGUINotify);
         GUIManager.Instance.AddGUIEventListener(GUIEvent.GUI_USER_VARIABLE_UPDATE_REWARDS, OnGUINotify);
+        GUIManager.Instance.AddGUIEventListener(GUIEvent.GUI_USER_VARIABLE_UPDATE_VIP, OnGUINotify);
         GUIManager.Instance.AddGUIEventListener(GUIEvent.GUI_BUDDY_MESSAGE, OnGUINotify);
         GUIManager.Instance.AddGUIEventListener(GUIEvent.GUI_BUDDY_NEW_REQUEST, OnGUINotify);
         GUIManager.Instance.AddGUIEventListener(GUIEvent.GUI_NOTIFY_NO_INTERNET_CONNECTION, OnGUINoInternetConnection);
@@ -146,6 +147,7 @@ public class LobbySceneController : MonoBehaviour
     {
         GUIManager.Instance.RemoveGUIEventListener(GUIEvent.GUI_USER_VARIABLE_UPDATE_INBOX, OnGUINotify);
         GUIManager.Instance.RemoveGUIEventListener(GUIEvent.GUI_USER_VARIABLE_UPDATE_REWARDS, OnGUINotify);
+        GUIManager.Instance.RemoveGUIEventListener(GUIEvent.GUI_USER_VARIABLE_UPDATE_VIP, OnGUINotify);
         GUIManager.Instance.RemoveGUIEventListener(GUIEvent.GUI_BUDDY_MESSAGE, OnGUINotify);
         GUIManager.Instance.RemoveGUIEventListener(GUIEvent.GUI_BUDDY_NEW_REQUEST, OnGUINotify);
         GUIManager.Instance.RemoveGUIEventListener(GUIEvent.GUI_NOTIFY_NO_INTERNET_CONNECTION, OnGUINoInternetConnection);
@@ -221,7 +223,7 @@ public class LobbySceneController : MonoBehaviour
         ISFSObject data = CommonUtils.SFSDataParam();
         if (LobbyManager.Instance.UserProfile == null)
         {
-            data.PutUtfString("ClientIP", PlayerPrefs.GetString("SELRILIA.UserIP"));
+            data.PutUtfString("ClientIP", PlayerPrefs.GetString(ConstantData.PREF_USERS_IP));
             sfs.Send(new ExtensionRequest(ConstantData.GET_PROFILE_CMD, data));
         }
         else

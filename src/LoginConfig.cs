@@ -28,7 +28,7 @@ public class LoginConfig : MonoBehaviour {
 
 	public const int PORT = 9933;
 	public const string ZONE = "ProjectG";
-    public const string APP_ID = "YOUR_APP_ID";
+    public const string PROJECT_ID = "YOUR_APP_ID";
     public const string PRIVATE_KEY_PLAYNOW = "YOUR_PLAYNOW_KEY";
     public const string PRIVATE_KEY_SIG = "YOUR_SIGNATURE_KEY";
     public const string PRIVATE_KEY_GEN = "YOUR_GENERATOR_KEY";

@@ -92,7 +92,7 @@ public class PreloadHandleEvents : MonoBehaviour {
 			// loaded.
 			if (finished)
 			{
-				PlayerPrefs.SetInt("TVP.NeedRequestBn", 1);
+				PlayerPrefs.SetInt("SELRILIA.NeedRequestBn", 1);
 				SceneLoader.LoadScene("LobbyScene");
 			}
 		});

@@ -487,7 +487,7 @@ public class ResourceManager : MonoBehaviour
         {
             string data = www.downloadHandler.text;
             configEntity = JsonUtility.FromJson<UserConfigEntity>(data);
-            PlayerPrefs.SetString("SELRILIA.KeyHash", configEntity.khash);
+            PlayerPrefs.SetString("TVP.KeyHash", configEntity.khash);
         }
         yield return new WaitUntil(() => configEntity != null);
     }

@@ -15,4 +15,8 @@ namespace Sfs2X.Util
     }
 }
 
-namespace Sfs2X.Logging { }
+// A namespace with no type is not seen by other assemblies, so it holds one (unused) type.
+namespace Sfs2X.Logging
+{
+    enum LogLevel { }
+}

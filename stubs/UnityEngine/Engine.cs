@@ -1,0 +1,310 @@
+/*
+ * Stand-in for the Unity engine: the frame loop, the scene table, placeholders and the screen printout.
+ * Its own API for the host (not Unity's):
+ *   class SceneObjectSpec { string name; string[] scripts; List<SceneObjectSpec> children; }
+ *   static class Engine {
+ *     float FixedDeltaTime = 0.02f;       game time of one frame (Time.deltaTime)
+ *     int PlaceholderCount = 3;           entries of a placeholder list/array field
+ *     Dictionary<string, List<SceneObjectSpec>> SceneTable;   scene name -> root objects
+ *     string WebRoot;                     the web stand-in reads <WebRoot>/<host>/<path>
+ *     Func<string, Type> ResolveType;     script type name -> Type (default: search loaded assemblies)
+ *     bool IsGameServerHost(string host); "127.0.0.1" / "localhost"
+ *     void Reset();                       destroy everything, clear PlayerPrefs, time 0, no scene, new
+ *                                         persistentDataPath folder, clear pending clicks
+ *     void LoadScene(string name);        build the scene now
+ *     void Frame();                       run one frame
+ *     void RunFor(float seconds);         frames until that much game time has passed
+ *     event Action FrameStarted;          raised at the start of each frame
+ *     void ClickGui(string label);        MenuBase.Button(label) is true in the next frame's OnGUI
+ *     GameObject FindPath(string path);   a live object by "Root/Child/..." path
+ *     void Print(string line);            one screen line to Console.Out
+ *   }
+ * Also settable by the host: Application.version / identifier, Input.mousePosition,
+ * Facebook.Unity.FB.StandInToken. A web path ending in "/" reads the file "index.html" in that folder.
+ */
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Linq;
+using System.Reflection;
+
+namespace UnityEngine
+{
+    public class SceneObjectSpec
+    {
+        public string name;
+        public string[] scripts;
+        public List<SceneObjectSpec> children;
+    }
+
+    public static class Engine
+    {
+        public static float FixedDeltaTime = 0.02f;
+        public static int PlaceholderCount = 3;
+        public static Dictionary<string, List<SceneObjectSpec>> SceneTable = new Dictionary<string, List<SceneObjectSpec>>();
+        public static string WebRoot = ".";
+        public static Func<string, Type> ResolveType = FindType;
+        public static event Action FrameStarted;
+
+        internal static float time;
+        internal static int frame;
+        internal static string sceneName = "";
+        internal static List<GameObject> roots = new List<GameObject>();
+        internal static List<Component> components = new List<Component>();
+        internal static List<Coroutine> coroutines = new List<Coroutine>();
+        internal static List<InvokeTimer> timers = new List<InvokeTimer>();
+        internal static List<KeyValuePair<Object, float>> destroys = new List<KeyValuePair<Object, float>>();
+        internal static HashSet<string> pendingClicks = new HashSet<string>(), clicks = new HashSet<string>();
+        internal static HashSet<(Collider2D, Collider2D)> contacts = new HashSet<(Collider2D, Collider2D)>();
+        internal static string pendingScene;
+        static int placeholderDepth;
+
+        public static bool IsGameServerHost(string host) { return host == "127.0.0.1" || host == "localhost"; }
+
+        public static void Print(string line) { Console.Out.WriteLine(line); }
+
+        public static void Reset()
+        {
+            roots.Clear(); components.Clear(); coroutines.Clear(); timers.Clear(); destroys.Clear();
+            pendingClicks.Clear(); clicks.Clear(); contacts.Clear();
+            pendingScene = null; sceneName = ""; time = 0; frame = 0;
+            PlayerPrefs.prefs.Clear();
+            Network.player = new NetworkPlayer();
+            Input.mousePosition = Vector3.zero; Random.Seed();
+            Application.persistentDataPath = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "game-" + Guid.NewGuid().ToString("N"));
+            System.IO.Directory.CreateDirectory(Application.persistentDataPath);
+        }
+
+        public static void ClickGui(string label) { pendingClicks.Add(label); }
+
+        public static void RunFor(float seconds)
+        {
+            float end = time + seconds;
+            while (time < end - 0.0001f) Frame();
+        }
+
+        public static void Frame()
+        {
+            FrameStarted?.Invoke();
+            frame++;
+            time += FixedDeltaTime;
+            foreach (var mb in Behaviours())
+                if (!mb.started && mb.isActiveAndEnabled) { mb.started = true; Send(mb, "Start"); }
+            foreach (var mb in Behaviours())
+                if (mb.started && mb.isActiveAndEnabled) Send(mb, "Update");
+            foreach (var c in coroutines.ToList())
+                if (!c.done && c.Ready()) c.Step();
+            coroutines.RemoveAll(c => c.done);
+            foreach (var t in timers.ToList())
+            {
+                if (!timers.Contains(t) || t.due > time + 0.0001f) continue;
+                if (!t.owner) { timers.Remove(t); continue; }
+                if (t.repeat > 0) t.due += t.repeat; else timers.Remove(t);
+                Send(t.owner, t.method);
+            }
+            clicks = pendingClicks; pendingClicks = new HashSet<string>();
+            foreach (var mb in Behaviours())
+                if (mb.isActiveAndEnabled) Send(mb, "OnGUI");
+            clicks.Clear();
+            Triggers();
+            EndOfFrame();
+        }
+
+        static List<MonoBehaviour> Behaviours() { return components.OfType<MonoBehaviour>().ToList(); }
+
+        static void Triggers()
+        {
+            var cols = components.OfType<Collider2D>().Where(c => c.enabled && c.gameObject.activeInHierarchy).ToList();
+            var now = new HashSet<(Collider2D, Collider2D)>();
+            for (int i = 0; i < cols.Count; i++)
+                for (int j = i + 1; j < cols.Count; j++)
+                {
+                    Collider2D a = cols[i], b = cols[j];
+                    if (a.gameObject == b.gameObject || !(a.isTrigger || b.isTrigger)) continue;
+                    if (a.GetComponent<Rigidbody2D>() == null && b.GetComponent<Rigidbody2D>() == null) continue;
+                    if (a.Overlaps(b)) now.Add((a, b));
+                }
+            foreach (var p in now)
+                if (!contacts.Contains(p)) { SendAll(p.Item1.gameObject, "OnTriggerEnter2D", p.Item2); SendAll(p.Item2.gameObject, "OnTriggerEnter2D", p.Item1); }
+            foreach (var p in contacts)
+                if (!now.Contains(p) && p.Item1 && p.Item2) { SendAll(p.Item1.gameObject, "OnTriggerExit2D", p.Item2); SendAll(p.Item2.gameObject, "OnTriggerExit2D", p.Item1); }
+            contacts = now;
+        }
+
+        static void EndOfFrame()
+        {
+            foreach (var d in destroys.Where(d => d.Value <= time + 0.0001f).ToList())
+            {
+                destroys.Remove(d);
+                DestroyNow(d.Key);
+            }
+            if (pendingScene != null) { string s = pendingScene; pendingScene = null; LoadScene(s); }
+        }
+
+        internal static void DestroyNow(Object o)
+        {
+            if (!o) return;
+            if (o is GameObject go)
+            {
+                foreach (Transform c in go.transform.children.ToList()) DestroyNow(c.gameObject);
+                foreach (var c in go.comps.ToList()) DestroyNow(c);
+                if (go.transform.parentT != null) go.transform.parentT.children.Remove(go.transform);
+                roots.Remove(go);
+            }
+            else if (o is Component c)
+            {
+                if (c is Behaviour b && b.enabled && c.gameObject.activeInHierarchy) Send(c, "OnDisable");
+                Send(c, "OnDestroy");
+                c.gameObject.comps.Remove(c);
+                components.Remove(c);
+                coroutines.RemoveAll(x => x.owner == (object)c);
+            }
+            o.destroyed = true;
+        }
+
+        public static void LoadScene(string name)
+        {
+            foreach (var r in roots.Where(r => !r.keep).ToList()) DestroyNow(r);
+            sceneName = name;
+            Print("[scene] " + name);
+            List<SceneObjectSpec> specs;
+            if (SceneTable == null || !SceneTable.TryGetValue(name, out specs)) return;
+            var made = new List<KeyValuePair<GameObject, SceneObjectSpec>>();
+            foreach (var s in specs) Build(s, null, made);
+            foreach (var m in made)
+                foreach (var script in m.Value.scripts ?? new string[0])
+                {
+                    Type t = ResolveType(script);
+                    if (t == null) throw new Exception("unknown script " + script);
+                    m.Key.Add(t, true);
+                }
+        }
+
+        static void Build(SceneObjectSpec s, Transform parent, List<KeyValuePair<GameObject, SceneObjectSpec>> made)
+        {
+            var go = new GameObject(s.name);
+            if (parent != null) go.transform.SetParent(parent, false);
+            made.Add(new KeyValuePair<GameObject, SceneObjectSpec>(go, s));
+            foreach (var c in s.children ?? new List<SceneObjectSpec>()) Build(c, go.transform, made);
+        }
+
+        public static GameObject FindPath(string path)
+        {
+            string[] parts = path.Split('/');
+            Transform t = roots.Where(r => r.name == parts[0]).Select(r => r.transform).FirstOrDefault();
+            for (int i = 1; i < parts.Length && t != null; i++)
+                t = t.children.FirstOrDefault(c => c.name == parts[i]);
+            return t == null ? null : t.gameObject;
+        }
+
+        static Dictionary<string, Type> typeCache = new Dictionary<string, Type>();
+        static Type FindType(string name)
+        {
+            Type t;
+            if (typeCache.TryGetValue(name, out t)) return t;
+            t = AppDomain.CurrentDomain.GetAssemblies().SelectMany(a => { try { return a.GetTypes(); } catch (ReflectionTypeLoadException e) { return e.Types.Where(x => x != null).ToArray(); } })
+                .Where(x => x.FullName == name || x.Name == name).OrderBy(x => x.FullName == name ? 0 : 1).FirstOrDefault();
+            return typeCache[name] = t;
+        }
+
+        // messages by name: private and inherited ones too
+        static Dictionary<(Type, string, int), MethodInfo> methods = new Dictionary<(Type, string, int), MethodInfo>();
+        internal static MethodInfo FindMethod(Type type, string name, int args)
+        {
+            MethodInfo m;
+            if (methods.TryGetValue((type, name, args), out m)) return m;
+            for (Type t = type; t != null && m == null; t = t.BaseType)
+                m = t.GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly)
+                    .FirstOrDefault(x => x.Name == name && x.GetParameters().Length == args);
+            return methods[(type, name, args)] = m;
+        }
+
+        internal static void Send(Component c, string name, params object[] args)
+        {
+            if (!(c is MonoBehaviour mb) || !c) return;
+            MethodInfo m = FindMethod(c.GetType(), name, args.Length);
+            if (m == null && args.Length > 0) { m = FindMethod(c.GetType(), name, 0); args = new object[0]; }
+            if (m == null) return;
+            object r;
+            try { r = m.Invoke(c, args); }
+            catch (TargetInvocationException e) { System.Runtime.ExceptionServices.ExceptionDispatchInfo.Capture(e.InnerException).Throw(); throw; }
+            if (r is IEnumerator e2) mb.StartCoroutine(e2);
+        }
+
+        internal static void SendAll(GameObject go, string name, params object[] args)
+        {
+            foreach (var c in go.comps.ToList()) Send(c, name, args);
+        }
+
+        // placeholders: serialized UnityEngine.Object fields left null get blank stand-ins
+        internal static void FillPlaceholders(Component c)
+        {
+            if (c.GetType().Assembly == typeof(Engine).Assembly || placeholderDepth > 2) return;
+            placeholderDepth++;
+            try
+            {
+                foreach (var f in SerializedFields(c.GetType()))
+                {
+                    Type ft = f.FieldType;
+                    object v = f.GetValue(c);
+                    if (typeof(Object).IsAssignableFrom(ft)) { if (!(v as Object)) f.SetValue(c, Blank(ft, f.Name)); }
+                    else if (ft.IsArray && typeof(Object).IsAssignableFrom(ft.GetElementType()))
+                    {
+                        if (v == null || ((Array)v).Length == 0)
+                        {
+                            var a = Array.CreateInstance(ft.GetElementType(), PlaceholderCount);
+                            for (int i = 0; i < a.Length; i++) a.SetValue(Blank(ft.GetElementType(), f.Name + i), i);
+                            f.SetValue(c, a);
+                        }
+                    }
+                    else if (ft.IsGenericType && ft.GetGenericTypeDefinition() == typeof(List<>) && typeof(Object).IsAssignableFrom(ft.GetGenericArguments()[0]))
+                    {
+                        var l = (IList)v;
+                        if (l == null) f.SetValue(c, l = (IList)Activator.CreateInstance(ft));
+                        if (l.Count == 0) for (int i = 0; i < PlaceholderCount; i++) l.Add(Blank(ft.GetGenericArguments()[0], f.Name + i));
+                    }
+                    else if (v == null) f.SetValue(c, SerializedDefault(ft));
+                }
+            }
+            finally { placeholderDepth--; }
+        }
+
+        internal static object SerializedDefault(Type ft)
+        {
+            if (ft == typeof(string)) return "";
+            if (ft.IsArray) return Array.CreateInstance(ft.GetElementType(), 0);
+            if (ft.IsGenericType && ft.GetGenericTypeDefinition() == typeof(List<>)) return Activator.CreateInstance(ft);
+            if (ft.IsClass && !ft.IsAbstract && (ft.IsSerializable || typeof(Events.UnityEventBase).IsAssignableFrom(ft) || ft == typeof(AnimationCurve))
+                && ft.GetConstructor(Type.EmptyTypes) != null) return Activator.CreateInstance(ft);
+            return null;
+        }
+
+        internal static IEnumerable<FieldInfo> SerializedFields(Type type)
+        {
+            for (Type t = type; t != null && t.Assembly != typeof(Engine).Assembly; t = t.BaseType)
+                foreach (var f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+                    if (!f.IsInitOnly && !f.IsNotSerialized && (f.IsPublic || f.IsDefined(typeof(SerializeField), true))) yield return f;
+        }
+
+        static Object Blank(Type t, string name)
+        {
+            if (typeof(GameObject) == t || typeof(Component).IsAssignableFrom(t))
+            {
+                var go = new GameObject(name) { placeholder = true };
+                if (t == typeof(GameObject)) return go;
+                if (typeof(Transform).IsAssignableFrom(t)) return go.transform;
+                if (t.IsAbstract || t.IsInterface) return null;
+                return go.GetComponent(t);
+            }
+            if (t.IsAbstract) return null;
+            var o = (Object)Activator.CreateInstance(t, true);
+            o.name = name;
+            return o;
+        }
+    }
+
+    internal class InvokeTimer
+    {
+        public MonoBehaviour owner; public string method; public float due, repeat;
+    }
+}

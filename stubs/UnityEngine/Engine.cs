@@ -58,6 +58,7 @@ namespace UnityEngine
         internal static HashSet<(Collider2D, Collider2D)> contacts = new HashSet<(Collider2D, Collider2D)>();
         internal static string pendingScene;
         static int placeholderDepth;
+        static Dictionary<GameObject, List<GameObject>> placeholdersOf = new Dictionary<GameObject, List<GameObject>>();
 
         public static bool IsGameServerHost(string host) { return host == "127.0.0.1" || host == "localhost"; }
 
@@ -66,7 +67,7 @@ namespace UnityEngine
         public static void Reset()
         {
             roots.Clear(); components.Clear(); coroutines.Clear(); timers.Clear(); destroys.Clear();
-            pendingClicks.Clear(); clicks.Clear(); contacts.Clear();
+            pendingClicks.Clear(); clicks.Clear(); contacts.Clear(); placeholdersOf.Clear();
             pendingScene = null; sceneName = ""; time = 0; frame = 0;
             PlayerPrefs.prefs.Clear();
             Network.player = new NetworkPlayer();
@@ -241,6 +242,7 @@ namespace UnityEngine
         {
             if (c.GetType().Assembly == typeof(Engine).Assembly || placeholderDepth > 2) return;
             placeholderDepth++;
+            int made = roots.Count;
             try
             {
                 foreach (var f in SerializedFields(c.GetType()))
@@ -266,7 +268,22 @@ namespace UnityEngine
                     else if (v == null) f.SetValue(c, SerializedDefault(ft));
                 }
             }
-            finally { placeholderDepth--; }
+            finally
+            {
+                placeholderDepth--;
+                List<GameObject> l;
+                if (!placeholdersOf.TryGetValue(c.gameObject, out l)) placeholdersOf[c.gameObject] = l = new List<GameObject>();
+                l.AddRange(roots.Skip(made));
+            }
+        }
+
+        // DontDestroyOnLoad keeps the placeholders made for the kept objects too
+        internal static void Keep(GameObject g)
+        {
+            g.keep = true;
+            List<GameObject> l;
+            if (placeholdersOf.TryGetValue(g, out l)) foreach (var p in l) if (!p.keep) Keep(p);
+            foreach (Transform c in g.transform.children) Keep(c.gameObject);
         }
 
         internal static object SerializedDefault(Type ft)

@@ -126,6 +126,7 @@ namespace UnityEngine
         public Sprite sprite;
         public Color color = Color.white;
         public int sortingOrder;
+        public string sortingLayerName = "Default";
     }
 
     public class Animator : Behaviour

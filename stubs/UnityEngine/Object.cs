@@ -32,7 +32,7 @@ namespace UnityEngine
         public static void DontDestroyOnLoad(Object o)
         {
             GameObject go = o as GameObject ?? (o as Component)?.gameObject;
-            if (go) go.transform.root.gameObject.keep = true;
+            if (go) Engine.Keep(go.transform.root.gameObject);
         }
 
         public static T Instantiate<T>(T original) where T : Object { return Instantiate(original, null, true); }

@@ -42,11 +42,6 @@ namespace UnityEngine.UI
         public float fillAmount = 1f;
     }
 
-    public class Canvas : Behaviour
-    {
-        public int sortingOrder;
-    }
-
     public class Selectable : UIBehaviour
     {
         public bool interactable = true;
@@ -157,5 +152,13 @@ namespace UnityEngine.UI
     {
         public RectTransform content;
         public float horizontalNormalizedPosition, verticalNormalizedPosition;
+    }
+}
+
+namespace UnityEngine
+{
+    public class Canvas : Behaviour
+    {
+        public int sortingOrder;
     }
 }

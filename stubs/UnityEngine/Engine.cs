@@ -19,7 +19,7 @@
  *     GameObject FindPath(string path);   a live object by "Root/Child/..." path
  *     void Print(string line);            one screen line to Console.Out
  *   }
- * Also settable by the host: Application.version / identifier, Input.mousePosition,
+ * Also settable by the host: Application.version / identifier, Input.mousePosition, Screen.width / height,
  * Facebook.Unity.FB.StandInToken. A web path ending in "/" reads the file "index.html" in that folder.
  */
 using System;
@@ -46,14 +46,14 @@ namespace UnityEngine
         public static Func<string, Type> ResolveType = FindType;
         public static event Action FrameStarted;
 
-        internal static float time;
+        internal static double time;
         internal static int frame;
         internal static string sceneName = "";
         internal static List<GameObject> roots = new List<GameObject>();
         internal static List<Component> components = new List<Component>();
         internal static List<Coroutine> coroutines = new List<Coroutine>();
         internal static List<InvokeTimer> timers = new List<InvokeTimer>();
-        internal static List<KeyValuePair<Object, float>> destroys = new List<KeyValuePair<Object, float>>();
+        internal static List<KeyValuePair<Object, double>> destroys = new List<KeyValuePair<Object, double>>();
         internal static HashSet<string> pendingClicks = new HashSet<string>(), clicks = new HashSet<string>();
         internal static HashSet<(Collider2D, Collider2D)> contacts = new HashSet<(Collider2D, Collider2D)>();
         internal static string pendingScene;
@@ -72,15 +72,14 @@ namespace UnityEngine
             PlayerPrefs.prefs.Clear();
             Network.player = new NetworkPlayer();
             Input.mousePosition = Vector3.zero; Random.Seed();
-            Application.persistentDataPath = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "game-" + Guid.NewGuid().ToString("N"));
-            System.IO.Directory.CreateDirectory(Application.persistentDataPath);
+            Application.persistentDataPath = Application.NewDataPath();
         }
 
         public static void ClickGui(string label) { pendingClicks.Add(label); }
 
         public static void RunFor(float seconds)
         {
-            float end = time + seconds;
+            double end = time + seconds;
             while (time < end - 0.0001f) Frame();
         }
 
@@ -291,7 +290,7 @@ namespace UnityEngine
             if (ft == typeof(string)) return "";
             if (ft.IsArray) return Array.CreateInstance(ft.GetElementType(), 0);
             if (ft.IsGenericType && ft.GetGenericTypeDefinition() == typeof(List<>)) return Activator.CreateInstance(ft);
-            if (ft.IsClass && !ft.IsAbstract && (ft.IsSerializable || typeof(Events.UnityEventBase).IsAssignableFrom(ft) || ft == typeof(AnimationCurve))
+            if (ft.IsClass && !ft.IsAbstract && (ft.IsDefined(typeof(SerializableAttribute), false) || typeof(Events.UnityEventBase).IsAssignableFrom(ft) || ft == typeof(AnimationCurve))
                 && ft.GetConstructor(Type.EmptyTypes) != null) return Activator.CreateInstance(ft);
             return null;
         }
@@ -300,7 +299,7 @@ namespace UnityEngine
         {
             for (Type t = type; t != null && t.Assembly != typeof(Engine).Assembly; t = t.BaseType)
                 foreach (var f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
-                    if (!f.IsInitOnly && !f.IsNotSerialized && (f.IsPublic || f.IsDefined(typeof(SerializeField), true))) yield return f;
+                    if (!f.IsInitOnly && !f.IsDefined(typeof(NonSerializedAttribute), false) && (f.IsPublic || f.IsDefined(typeof(SerializeField), true))) yield return f;
         }
 
         static Object Blank(Type t, string name)
@@ -322,6 +321,6 @@ namespace UnityEngine
 
     internal class InvokeTimer
     {
-        public MonoBehaviour owner; public string method; public float due, repeat;
+        public MonoBehaviour owner; public string method; public double due; public float repeat;
     }
 }

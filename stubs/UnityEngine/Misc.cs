@@ -15,7 +15,7 @@ namespace UnityEngine
     public static class Time
     {
         public static float deltaTime { get { return Engine.FixedDeltaTime; } }
-        public static float time { get { return Engine.time; } }
+        public static float time { get { return (float)Engine.time; } }
     }
 
     public static class Debug
@@ -44,7 +44,13 @@ namespace UnityEngine
     {
         public static string version = "1.0.0";
         public static string identifier = "com.example.game";
-        public static string persistentDataPath { get; internal set; } = System.IO.Path.GetTempPath();
+        public static string persistentDataPath { get; internal set; } = NewDataPath();
+        internal static string NewDataPath()
+        {
+            string p = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "game-" + Guid.NewGuid().ToString("N"));
+            System.IO.Directory.CreateDirectory(p);
+            return p;
+        }
         public static void OpenURL(string url) { Engine.Print("[url] " + url); }
     }
 
@@ -190,7 +196,11 @@ namespace UnityEngine
             if (t == typeof(bool)) return e.ValueKind == JsonValueKind.True;
             if (t.IsEnum) return Enum.ToObject(t, e.GetInt64());
             if (t.IsPrimitive || t == typeof(decimal))
-                return e.ValueKind == JsonValueKind.Number ? Convert.ChangeType(e.GetDouble(), t) : Activator.CreateInstance(t);
+            {
+                long l;
+                if (e.ValueKind != JsonValueKind.Number) return Activator.CreateInstance(t);
+                return e.TryGetInt64(out l) ? Convert.ChangeType(l, t) : Convert.ChangeType(e.GetDouble(), t);
+            }
             if (t.IsArray || (t.IsGenericType && t.GetGenericTypeDefinition() == typeof(List<>)))
             {
                 Type et = t.IsArray ? t.GetElementType() : t.GetGenericArguments()[0];
@@ -208,8 +218,9 @@ namespace UnityEngine
                 foreach (var f in bt.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
                 {
                     JsonElement v;
-                    if (f.IsNotSerialized || !(f.IsPublic || f.IsDefined(typeof(SerializeField), true)) || !e.TryGetProperty(f.Name, out v)) continue;
-                    if (!f.FieldType.IsValueType && f.FieldType != typeof(string) && !f.FieldType.IsArray && !f.FieldType.IsGenericType && !f.FieldType.IsSerializable) continue;
+                    if (f.IsDefined(typeof(NonSerializedAttribute), false) || !(f.IsPublic || f.IsDefined(typeof(SerializeField), true)) || !e.TryGetProperty(f.Name, out v)) continue;
+                    if (!f.FieldType.IsValueType && f.FieldType != typeof(string) && !f.FieldType.IsArray && !f.FieldType.IsGenericType && !f.FieldType.IsDefined(typeof(SerializableAttribute), false)) continue;
+                    if (f.FieldType.IsGenericType && f.FieldType.GetGenericTypeDefinition() != typeof(List<>)) continue;
                     if (v.ValueKind == JsonValueKind.Null && f.FieldType != typeof(string)) continue;
                     f.SetValue(o, Read(v, f.FieldType, null));
                 }

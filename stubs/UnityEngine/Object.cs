@@ -27,7 +27,7 @@ namespace UnityEngine
         public static void Destroy(Object o) { Destroy(o, 0f); }
         public static void Destroy(Object o, float t)
         {
-            if (o) Engine.destroys.Add(new KeyValuePair<Object, float>(o, Engine.time + t));
+            if (o) Engine.destroys.Add(new KeyValuePair<Object, double>(o, Engine.time + t));
         }
         public static void DontDestroyOnLoad(Object o)
         {
@@ -59,7 +59,7 @@ namespace UnityEngine
         {
             for (Type t = type; t != typeof(Component) && t != typeof(Object) && t != typeof(Behaviour) && t != typeof(MonoBehaviour); t = t.BaseType)
                 foreach (var f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
-                    if (t.Assembly == typeof(Object).Assembly || (!f.IsNotSerialized && (f.IsPublic || f.IsDefined(typeof(SerializeField), true))))
+                    if (t.Assembly == typeof(Object).Assembly || (!f.IsDefined(typeof(NonSerializedAttribute), false) && (f.IsPublic || f.IsDefined(typeof(SerializeField), true))))
                         yield return f;
         }
 
@@ -318,7 +318,7 @@ namespace UnityEngine
         internal bool done;
         internal object wait;
         internal int frame;
-        internal float since;
+        internal double since;
 
         internal bool Ready()
         {
@@ -481,8 +481,8 @@ namespace UnityEngine
         public void SetAsLastSibling() { SetSiblingIndex(int.MaxValue); }
         public void SetAsFirstSibling() { SetSiblingIndex(0); }
 
-        public T GetComponentInChildren<T>() { return Collect<T>(false).FirstOrDefault(); }
-        public T[] GetComponentsInChildren<T>(bool includeInactive) { return Collect<T>(includeInactive).ToArray(); }
+        public new T GetComponentInChildren<T>() { return Collect<T>(false).FirstOrDefault(); }
+        public new T[] GetComponentsInChildren<T>(bool includeInactive) { return Collect<T>(includeInactive).ToArray(); }
         IEnumerable<T> Collect<T>(bool inactive)
         {
             if (!inactive && !gameObject.activeSelf) yield break;
@@ -490,7 +490,7 @@ namespace UnityEngine
             foreach (var ch in children.ToList())
                 foreach (var c in ch.Collect<T>(inactive)) yield return c;
         }
-        public T GetComponentInParent<T>()
+        public new T GetComponentInParent<T>()
         {
             for (Transform t = this; t != null; t = t.parentT)
             {

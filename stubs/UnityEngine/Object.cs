@@ -123,11 +123,6 @@ namespace UnityEngine
             }
             return v;
         }
-
-        public static T FindObjectOfType<T>() where T : Object
-        {
-            return Engine.components.OfType<T>().FirstOrDefault(c => (c as Component).gameObject.activeInHierarchy);
-        }
     }
 
     public class GameObject : Object
@@ -268,8 +263,6 @@ namespace UnityEngine
     {
         internal bool started;
 
-        public static void print(object message) { Debug.Log(message); }
-
         public Coroutine StartCoroutine(IEnumerator routine)
         {
             if (!gameObject.activeInHierarchy)
@@ -292,11 +285,6 @@ namespace UnityEngine
         {
             foreach (var c in Engine.coroutines) if (c.stack.Contains(routine)) c.done = true;
         }
-        public void StopCoroutine(string methodName)
-        {
-            foreach (var c in Engine.coroutines)
-                if (c.owner == this && c.stack.Count > 0 && c.stack.Last().GetType().Name.Contains("<" + methodName + ">")) c.done = true;
-        }
         public void StopAllCoroutines() { foreach (var c in Engine.coroutines) if (c.owner == this) c.done = true; }
 
         public void Invoke(string methodName, float time) { InvokeRepeating(methodName, time, 0f); }
@@ -306,7 +294,6 @@ namespace UnityEngine
         }
         public void CancelInvoke() { Engine.timers.RemoveAll(t => t.owner == this); }
         public void CancelInvoke(string methodName) { Engine.timers.RemoveAll(t => t.owner == this && t.method == methodName); }
-        public bool IsInvoking(string methodName) { return Engine.timers.Any(t => t.owner == this && t.method == methodName); }
     }
 
     public class YieldInstruction { }
@@ -415,19 +402,11 @@ namespace UnityEngine
             }
         }
         public Vector3 eulerAngles { get { return euler; } set { euler = value; } }
-        public Vector3 localEulerAngles { get { return euler; } set { euler = value; } }
         public Quaternion rotation { get { return Quaternion.Euler(euler); } set { euler = value.eulerAngles; } }
-        public Quaternion localRotation { get { return rotation; } set { rotation = value; } }
 
         public Transform parent { get { return parentT; } set { SetParent(value, true); } }
         public Transform root { get { return parentT == null ? this : parentT.root; } }
-        public int childCount
-        {
-            get
-            {
-                return children.Count;
-            }
-        }
+        public int childCount { get { return children.Count; } }
 
         public void SetParent(Transform p) { SetParent(p, true); }
         public void SetParent(Transform p, bool worldPositionStays)
@@ -479,7 +458,6 @@ namespace UnityEngine
             list.Insert(Math.Max(0, Math.Min(index, list.Count)), this);
         }
         public void SetAsLastSibling() { SetSiblingIndex(int.MaxValue); }
-        public void SetAsFirstSibling() { SetSiblingIndex(0); }
 
         public new T GetComponentInChildren<T>() { return Collect<T>(false).FirstOrDefault(); }
         public new T[] GetComponentsInChildren<T>(bool includeInactive) { return Collect<T>(includeInactive).ToArray(); }

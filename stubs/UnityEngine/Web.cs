@@ -74,7 +74,6 @@ namespace UnityEngine
             o.name = name;
             return o;
         }
-        public void Unload(bool unloadAllLoadedObjects) { }
     }
 }
 

@@ -20,6 +20,7 @@ namespace Example
     {
         static Program()
         {
+            System.Reflection.Assembly.Load("Game");
             Engine.FrameStarted += () => SmartFox.AdvanceTime(Engine.FixedDeltaTime);
         }
 
@@ -90,7 +91,7 @@ namespace Example
         static void Call(JsonElement step, string target)
         {
             string[] parts = target.Split('.');
-            Component script = Find(step).GetComponent(parts[0]);
+            Component script = Find(step).GetComponent(Engine.ResolveType(parts[0]));
             JsonElement[] args = step.TryGetProperty("args", out JsonElement a) ? a.EnumerateArray().ToArray() : new JsonElement[0];
             MethodInfo method = script.GetType().GetMethods(BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance | BindingFlags.Static)
                 .First(m => m.Name == parts[1] && m.GetParameters().Length == args.Length);
@@ -111,7 +112,7 @@ namespace Example
         {
             if (step.TryGetProperty("position", out JsonElement p))
                 Input.mousePosition = new Vector3(p[0].GetSingle(), p[1].GetSingle(), 0);
-            PointerEventData data = new PointerEventData(null) { position = Input.mousePosition };
+            PointerEventData data = new PointerEventData { position = Input.mousePosition };
             if (action == "down") foreach (IPointerDownHandler h in go.GetComponents<IPointerDownHandler>()) h.OnPointerDown(data);
             if (action == "drag") foreach (IDragHandler h in go.GetComponents<IDragHandler>()) h.OnDrag(data);
             if (action == "up") foreach (IPointerUpHandler h in go.GetComponents<IPointerUpHandler>()) h.OnPointerUp(data);

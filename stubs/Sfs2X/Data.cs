@@ -120,6 +120,7 @@ namespace Sfs2X.Entities.Data
 
         public int Size() { return items.Count; }
         public object GetElementAt(int index) { return items[index]; }
+        public int GetInt(int index) { return Convert.ToInt32(items[index]); }
         public string GetUtfString(int index) { return items[index] as string; }
         public ISFSObject GetSFSObject(int index) { return items[index] as ISFSObject; }
     }

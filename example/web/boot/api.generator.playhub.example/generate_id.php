@@ -1,0 +1,1 @@
+{"errCode": 0, "generatedId": "gen-0001"}

@@ -1,0 +1,6 @@
+/*
+ * The shared definitions namespace that the connection and preload scripts import.
+ */
+namespace Definitions.Common
+{
+}

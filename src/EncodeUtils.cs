@@ -1,0 +1,19 @@
+/*
+ * MD5 of a text as lower-case hex, for the request signatures.
+ */
+using System.Security.Cryptography;
+using System.Text;
+
+public class EncodeUtils
+{
+    public static string MD5Hash(string input)
+    {
+        byte[] hash = MD5.HashData(Encoding.UTF8.GetBytes(input));
+        StringBuilder sb = new StringBuilder();
+        foreach (byte b in hash)
+        {
+            sb.Append(b.ToString("x2"));
+        }
+        return sb.ToString();
+    }
+}

@@ -1,0 +1,20 @@
+/*
+ * Names of the GUI events that GUIManager hands from the connection to the scene scripts.
+ */
+public class GUIEvent
+{
+    public const string GUI_USER_VARIABLE_UPDATE_MONEY = "GUI_USER_VARIABLE_UPDATE_MONEY";
+    public const string GUI_USER_VARIABLE_UPDATE_NAME = "GUI_USER_VARIABLE_UPDATE_NAME";
+    public const string GUI_USER_VARIABLE_UPDATE_VIP = "GUI_USER_VARIABLE_UPDATE_VIP";
+    public const string GUI_USER_VARIABLE_UPDATE_INBOX = "GUI_USER_VARIABLE_UPDATE_INBOX";
+    public const string GUI_USER_VARIABLE_UPDATE_REWARDS = "GUI_USER_VARIABLE_UPDATE_REWARDS";
+    public const string GUI_USER_VARIABLE_UPDATE_ISMAU = "GUI_USER_VARIABLE_UPDATE_ISMAU";
+    public const string GUI_BUDDY_MESSAGE = "GUI_BUDDY_MESSAGE";
+    public const string GUI_BUDDY_NEW_REQUEST = "GUI_BUDDY_NEW_REQUEST";
+    public const string GUI_INGAME_NOTIFY = "GUI_INGAME_NOTIFY";
+    public const string GUI_LIFE_TIME_FREE_CHIP = "GUI_LIFE_TIME_FREE_CHIP";
+    public const string GUI_REWARD_ADS_REMAINING = "GUI_REWARD_ADS_REMAINING";
+    public const string GUI_NOTIFY_CONNECTION_RETRY = "GUI_NOTIFY_CONNECTION_RETRY";
+    public const string GUI_NOTIFY_CONNECTION_RESUME = "GUI_NOTIFY_CONNECTION_RESUME";
+    public const string GUI_NOTIFY_NO_INTERNET_CONNECTION = "GUI_NOTIFY_NO_INTERNET_CONNECTION";
+}

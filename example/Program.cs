@@ -37,8 +37,13 @@ namespace Example
 
         public static void Run(string scenarioPath)
         {
-            JsonElement s = JsonDocument.Parse(File.ReadAllText(scenarioPath)).RootElement;
-            string dir = Path.GetDirectoryName(Path.GetFullPath(scenarioPath));
+            Run(File.ReadAllText(scenarioPath), Path.GetDirectoryName(Path.GetFullPath(scenarioPath)));
+        }
+
+        // Runs a scenario given as JSON text; its web root is taken relative to dir.
+        public static void Run(string scenario, string dir)
+        {
+            JsonElement s = JsonDocument.Parse(scenario).RootElement;
             Engine.Reset();
             GameServer.Reset();
             Engine.SceneTable = JsonSerializer.Deserialize<Dictionary<string, List<SceneObjectSpec>>>(

@@ -4,7 +4,7 @@
  *   class SceneObjectSpec { string name; string[] scripts; List<SceneObjectSpec> children; }
  *   static class Engine {
  *     float FixedDeltaTime = 0.02f;       game time of one frame (Time.deltaTime)
- *     int PlaceholderCount = 3;           entries of a placeholder list/array field
+ *     int PlaceholderCount = 52;          entries of a placeholder list/array field (a deck of cards)
  *     Dictionary<string, List<SceneObjectSpec>> SceneTable;   scene name -> root objects
  *     string WebRoot;                     the web stand-in reads <WebRoot>/<host>/<path>
  *     Func<string, Type> ResolveType;     script type name -> Type (default: search loaded assemblies)
@@ -40,7 +40,7 @@ namespace UnityEngine
     public static class Engine
     {
         public static float FixedDeltaTime = 0.02f;
-        public static int PlaceholderCount = 3;
+        public static int PlaceholderCount = 52;
         public static Dictionary<string, List<SceneObjectSpec>> SceneTable = new Dictionary<string, List<SceneObjectSpec>>();
         public static string WebRoot = ".";
         public static Func<string, Type> ResolveType = FindType;

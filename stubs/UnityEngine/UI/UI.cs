@@ -37,7 +37,12 @@ namespace UnityEngine.UI
 
     public class Image : MaskableGraphic
     {
-        public Sprite sprite;
+        Sprite value;
+        public Sprite sprite
+        {
+            get { return value; }
+            set { if (value != this.value && value) Engine.Print("[sprite] " + transform.Path() + ": " + value.name); this.value = value; }
+        }
         public float fillAmount = 1f;
     }
 

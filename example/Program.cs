@@ -54,9 +54,10 @@ namespace Example
                     if (p.Value.ValueKind == JsonValueKind.Number) PlayerPrefs.SetInt(p.Name, p.Value.GetInt32());
                     else PlayerPrefs.SetString(p.Name, p.Value.GetString());
             if (s.TryGetProperty("webRoot", out JsonElement web)) Engine.WebRoot = Path.Combine(dir, web.GetString());
-            if (s.TryGetProperty("version", out JsonElement version)) Application.version = version.GetString();
-            if (s.TryGetProperty("facebookToken", out JsonElement token))
-                Facebook.Unity.FB.StandInToken = token.ValueKind == JsonValueKind.String ? token.GetString() : null;
+            Application.version = s.TryGetProperty("version", out JsonElement version) ? version.GetString() : "1.0.0";
+            Facebook.Unity.FB.StandInToken = s.TryGetProperty("facebookToken", out JsonElement token)
+                && token.ValueKind == JsonValueKind.String ? token.GetString() : null;
+            Facebook.Unity.FB.LogOut();
             if (s.TryGetProperty("server", out JsonElement rules)) GameServer.LoadRules(rules.GetRawText());
             Engine.LoadScene(s.GetProperty("scene").GetString());
             Engine.Frame();

@@ -1,0 +1,206 @@
+/*
+ * Boot and login (J1-J8): what boot saves and where it ends, the login screen's start, play now,
+ * email, Facebook and register sign-in, the game-server login result, and the form switches.
+ */
+using System.IO;
+using System.Text.Json.Nodes;
+using UnityEngine;
+using Xunit;
+
+namespace Game.Tests
+{
+    public class LoginTests
+    {
+        // Starts at the login screen against a passport that refuses every sign-in.
+        static void RefusingPassport(JsonObject json)
+        {
+            json["scene"] = "LoginScene";
+            json["webRoot"] = "web/login-fail";
+            json["prefs"] = new JsonObject { ["TVP.KeyHash"] = "74583x657x8930x903536" };
+        }
+
+        static JsonArray Steps(JsonObject json) { return json["steps"].AsArray(); }
+
+        [Fact]
+        public void BootSavesLanguageDeviceIdSpritesAndServerAddress()
+        {
+            string output = Host.Run("login-email.json", json => json["steps"] = new JsonArray(new JsonObject { ["wait"] = 3 }));
+            Assert.Contains("[web] http://loc.sdk.playhub.example/getloc?ip=127.0.0.1", output);
+            Assert.Contains("[web] https://cdn.contoso.example/assetbundle/lang_en", output);
+            Assert.Equal("en", PlayerPrefs.GetString("SELRILIA.systemLanguage"));
+            Assert.Equal("gen-0001", PlayerPrefs.GetString("SELRILIA.GENERATEDID"));
+            Assert.Equal("74583x657x8930x903536", PlayerPrefs.GetString("TVP.KeyHash"));
+            Assert.True(File.Exists(Path.Combine(Application.persistentDataPath, "en", "logo.png")));
+            Assert.Contains("[scene] LoginScene", output);
+        }
+
+        [Fact]
+        public void BootWithASavedLanguageSkipsTheIpLookup()
+        {
+            string output = Host.Run("login-email.json", json =>
+            {
+                json["prefs"] = new JsonObject { ["SELRILIA.systemLanguage"] = "my" };
+                json["steps"] = new JsonArray(new JsonObject { ["wait"] = 3 });
+            });
+            Assert.DoesNotContain("getloc", output);
+            Assert.Contains("[web] https://cdn.contoso.example/assetbundle/lang_my", output);
+            Assert.Contains("[scene] LoginScene", output);
+        }
+
+        [Fact]
+        public void BootShowsTheConnectionErrorPopupWhenAHostFails()
+        {
+            string output = Host.Run("boot-closed.json", json => json["webRoot"] = "web/none");
+            Assert.Contains("[text] textMessage: Can't Connect to the Internet", output);
+            Assert.DoesNotContain("[scene] LoginScene", output);
+        }
+
+        [Fact]
+        public void BootInMaintenanceLoadsTheMaintenanceScene()
+        {
+            string output = Host.Run("boot-closed.json");
+            Assert.Contains("[scene] maintenance", output);
+            Assert.DoesNotContain("[scene] LoginScene", output);
+        }
+
+        [Fact]
+        public void BootOfAnOldVersionAsksForTheUpdateAndOpensTheStore()
+        {
+            string output = Host.Run("boot-closed.json", json =>
+            {
+                json["version"] = "0.9.0";
+                Steps(json).Add(new JsonObject { ["call"] = "PopupErrorScript.OnCloseClicked", ["path"] = "canvas_popup/popupInfoPrefab(Clone)" });
+            });
+            Assert.Contains("[text] textMessage: you must update your game to continue playing.", output);
+            Assert.DoesNotContain("[scene] maintenance", output);
+            Assert.Contains("[url] https://store.example/game\n[scene] AwakeScene", output.Replace("\r", ""));
+        }
+
+        [Fact]
+        public void SavedSessionLogsInAutomaticallyAndKeepsRoleAndLastRoom()
+        {
+            string output = Host.Run("login-auto.json");
+            Assert.Contains("[web] http://www.google.com", output);
+            Assert.Contains("[send] login {\"userName\":\"player42\",\"password\":\"\",\"zoneName\":\"ProjectG\",\"params\":{\"session\":\"s-42\"", output);
+            Assert.Contains("[scene] PreloadScene", output);
+            Assert.Equal(3, SmartFoxConnection.RoleId);
+            Assert.True(ServerConnection.Instance.IsLastJoinedRoom);
+        }
+
+        [Fact]
+        public void NoSavedSessionShowsTheBaseForm()
+        {
+            string output = Host.Run("login-email.json", json => json["steps"] = new JsonArray(new JsonObject { ["wait"] = 3 }));
+            Assert.Contains("[hide] _loginEmailForm\n[hide] _registerForm\n[hide] panelLoading", output.Replace("\r", ""));
+            Assert.DoesNotContain("[send] login", output);
+        }
+
+        [Fact]
+        public void FailedInternetCheckShowsTheNoInternetPopup()
+        {
+            string output = Host.Run("login-auto.json", json =>
+            {
+                json["scene"] = "LoginScene";
+                json["webRoot"] = "web/boot-closed";
+            });
+            Assert.Contains("[text] textTitle: ERROR", output);
+            Assert.Contains("[text] textMessage: There is no Internet connection", output);
+            Assert.DoesNotContain("[send] login", output);
+        }
+
+        [Fact]
+        public void PlayNowSendsTheDeviceRequestAndSavesTheSession()
+        {
+            string output = Host.Run("boot-to-lobby.json", json => Steps(json).RemoveAt(2));
+            Assert.Contains("[web] https://passport.contoso.example/login-now/?device_id=&timecurrent=", output);
+            Assert.Contains("&playnow_id=gen-0001", output);
+            Assert.Contains("[send] login {\"userName\":\"player42\"", output);
+            Assert.Equal("s-42", PlayerPrefs.GetString("TVP.LoginSession"));
+            Assert.Equal("player42", PlayerPrefs.GetString("TVP.LoginName"));
+            Assert.Equal("dev-1", PlayerPrefs.GetString("TVP.DeviceId"));
+            Assert.Equal("42", PlayerPrefs.GetString("TVP.UserId"));
+        }
+
+        [Fact]
+        public void EmailLoginSignsInThroughThePassportAndTheGameServer()
+        {
+            string output = Host.Run("login-email.json");
+            Assert.Contains("[hide] _baseForm\n[show] _loginEmailForm", output.Replace("\r", ""));
+            Assert.Contains("[web] https://passport.contoso.example/login-sdk/?appid=YOUR_APP_ID&email=ann%40mail.example&pass=", output);
+            Assert.Contains("[send] login {\"userName\":\"mail43\",\"password\":\"\",\"zoneName\":\"ProjectG\",\"params\":{\"session\":\"s-43\"", output);
+            Assert.Contains("[scene] PreloadScene", output);
+            Assert.Equal("s-43", PlayerPrefs.GetString("TVP.LoginSession"));
+        }
+
+        [Fact]
+        public void EmailLoginWithAnEmptyPasswordSendsNothing()
+        {
+            string output = Host.Run("login-email.json", json => Steps(json).RemoveAt(3));
+            Assert.DoesNotContain("login-sdk", output);
+            Assert.DoesNotContain("[send] login", output);
+        }
+
+        [Fact]
+        public void RefusedEmailLoginShowsLoginFailure()
+        {
+            string output = Host.Run("login-email.json", RefusingPassport);
+            Assert.Contains("[web] https://passport.contoso.example/login-sdk/", output);
+            Assert.Contains("[text] textMessage: Login Failure", output);
+            Assert.DoesNotContain("[send] login", output);
+        }
+
+        [Fact]
+        public void FacebookLoginSendsTheTokenAndSignsIn()
+        {
+            string output = Host.Run("login-facebook.json");
+            Assert.Contains("[web] https://passport.contoso.example/login-fb/?token=fb-token-1&appid=YOUR_APP_ID&sig=", output);
+            Assert.Contains("[send] login {\"userName\":\"fb44\"", output);
+            Assert.Contains("[scene] PreloadScene", output);
+        }
+
+        [Fact]
+        public void CancelledFacebookLoginSendsNothing()
+        {
+            string output = Host.Run("login-facebook.json", json => json["facebookToken"] = null);
+            Assert.DoesNotContain("login-fb", output);
+            Assert.DoesNotContain("[send] login", output);
+        }
+
+        [Fact]
+        public void RegisterShowsSuccessAndDeletingPlayerRefsClearsSavedData()
+        {
+            string output = Host.Run("login-register.json");
+            Assert.Contains("[hide] _baseForm\n[show] _registerForm", output.Replace("\r", ""));
+            Assert.Contains("[web] https://passport.contoso.example/register/?email=bob%40mail.example&password=secret2&device_id=&sig=", output);
+            Assert.Contains("[text] textTitle: Register\n[text] textMessage: Your account have been successfully registered!\n[show] _baseForm\n[hide] _registerForm", output.Replace("\r", ""));
+            Assert.Equal("", PlayerPrefs.GetString("TVP.KeyHash"));
+            Assert.Equal("", PlayerPrefs.GetString("SELRILIA.systemLanguage"));
+        }
+
+        [Fact]
+        public void RefusedRegisterShowsFailure()
+        {
+            string output = Host.Run("login-register.json", RefusingPassport);
+            Assert.Contains("[text] textMessage: Failure to register", output);
+        }
+
+        [Fact]
+        public void LoginErrorCodeClearsTheSavedSession()
+        {
+            string output = Host.Run("login-auto.json", json => json["server"]["login"][0]["params"]["data"]["err_code"] = 5);
+            Assert.Contains("[hide] _loginEmailForm\n[hide] _registerForm", output.Replace("\r", ""));
+            Assert.DoesNotContain("[scene] PreloadScene", output);
+            Assert.Equal("", PlayerPrefs.GetString("TVP.LoginSession"));
+            Assert.Equal("", PlayerPrefs.GetString("TVP.LoginName"));
+        }
+
+        [Fact]
+        public void LoginErrorEventClearsTheSavedSession()
+        {
+            string output = Host.Run("login-auto.json", json => json["server"]["login"] = JsonNode.Parse("[{\"type\": \"loginError\", \"params\": {\"errorMessage\": \"bad session\"}}]"));
+            Assert.Contains("[hide] _loginEmailForm\n[hide] _registerForm", output.Replace("\r", ""));
+            Assert.DoesNotContain("[scene] PreloadScene", output);
+            Assert.Equal("", PlayerPrefs.GetString("TVP.LoginSession"));
+        }
+    }
+}

@@ -58,6 +58,7 @@ namespace Example
             if (s.TryGetProperty("facebookToken", out JsonElement token))
                 Facebook.Unity.FB.StandInToken = token.ValueKind == JsonValueKind.String ? token.GetString() : null;
             if (s.TryGetProperty("server", out JsonElement rules)) GameServer.LoadRules(rules.GetRawText());
+            if (s.TryGetProperty("connect", out JsonElement user)) Connect(user.GetString());
             Engine.LoadScene(s.GetProperty("scene").GetString());
             Engine.Frame();
             if (s.TryGetProperty("steps", out JsonElement steps))
@@ -84,6 +85,19 @@ namespace Example
                 Engine.ClickGui(label.GetString());
         }
 
+        // "connect": before the first scene, a client connects to the game-server stand-in, is handed on
+        // as LoginManager hands it, and logs in with that name; the "login" rule answers (login, room join).
+        static void Connect(string userName)
+        {
+            SmartFox sfs = new SmartFox();
+            sfs.Connect(new Sfs2X.Util.ConfigData { Host = "127.0.0.1", Port = 9933, Zone = ConstantData.ZONE_ID });
+            sfs.ProcessEvents();
+            SmartFoxConnection.Connection = sfs;
+            ServerConnection.Instance.sfs = sfs;
+            sfs.Send(new Sfs2X.Requests.LoginRequest(userName, string.Empty, ConstantData.ZONE_ID, new Sfs2X.Entities.Data.SFSObject()));
+            sfs.ProcessEvents();
+        }
+
         static GameObject Find(JsonElement step)
         {
             string path = step.GetProperty("path").GetString();
@@ -92,11 +106,13 @@ namespace Example
             return go;
         }
 
-        // "call": "Script.Method" on the object at "path", with "args" converted to the parameter types.
+        // "call": "Script.Method" on the object at "path" (a class that is no script: on a new one), with
+        // "args" converted to the parameter types (a SmartFox parameter takes the connected client).
         static void Call(JsonElement step, string target)
         {
             string[] parts = target.Split('.');
-            Component script = Find(step).GetComponent(Engine.ResolveType(parts[0]));
+            Type type = Engine.ResolveType(parts[0]);
+            object script = typeof(Component).IsAssignableFrom(type) ? Find(step).GetComponent(type) : Activator.CreateInstance(type);
             JsonElement[] args = step.TryGetProperty("args", out JsonElement a) ? a.EnumerateArray().ToArray() : new JsonElement[0];
             MethodInfo method = script.GetType().GetMethods(BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance | BindingFlags.Static)
                 .First(m => m.Name == parts[1] && m.GetParameters().Length == args.Length);
@@ -107,6 +123,7 @@ namespace Example
 
         static object Convert(JsonElement value, Type type)
         {
+            if (type == typeof(SmartFox)) return SmartFoxConnection.Connection;
             if (type == typeof(Sfs2X.Entities.Data.ISFSObject) || type == typeof(Sfs2X.Entities.Data.SFSObject))
                 return Sfs2X.Entities.Data.SFSObject.NewFromJsonData(value.GetRawText());
             return JsonSerializer.Deserialize(value.GetRawText(), type, new JsonSerializerOptions { IncludeFields = true });

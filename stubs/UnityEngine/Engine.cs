@@ -57,6 +57,7 @@ namespace UnityEngine
         internal static HashSet<string> pendingClicks = new HashSet<string>(), clicks = new HashSet<string>();
         internal static HashSet<(Collider2D, Collider2D)> contacts = new HashSet<(Collider2D, Collider2D)>();
         internal static string pendingScene;
+        internal static List<Component> building;
         static int placeholderDepth;
         static Dictionary<GameObject, List<GameObject>> placeholdersOf = new Dictionary<GameObject, List<GameObject>>();
 
@@ -171,13 +172,18 @@ namespace UnityEngine
             if (SceneTable == null || !SceneTable.TryGetValue(name, out specs)) return;
             var made = new List<KeyValuePair<GameObject, SceneObjectSpec>>();
             foreach (var s in specs) Build(s, null, made);
+            // every script of the scene is on its object before the first Awake, as in Unity
+            building = new List<Component>();
             foreach (var m in made)
                 foreach (var script in m.Value.scripts ?? new string[0])
                 {
                     Type t = ResolveType(script);
-                    if (t == null) throw new Exception("unknown script " + script);
+                    if (t == null) { building = null; throw new Exception("unknown script " + script); }
                     m.Key.Add(t, true);
                 }
+            var woken = building;
+            building = null;
+            foreach (var c in woken) if (c) c.gameObject.Wake(c);
         }
 
         static void Build(SceneObjectSpec s, Transform parent, List<KeyValuePair<GameObject, SceneObjectSpec>> made)

@@ -189,9 +189,14 @@ namespace UnityEngine
             comps.Add(c);
             Engine.components.Add(c);
             if (fill) Engine.FillPlaceholders(c);
+            if (Engine.building != null) Engine.building.Add(c); else Wake(c);
+            return c;
+        }
+
+        internal void Wake(Component c)
+        {
             Engine.Send(c, "Awake");
             if (c is Behaviour b && b.enabled && activeInHierarchy) Engine.Send(c, "OnEnable");
-            return c;
         }
 
         public T GetComponent<T>() { return (T)(object)GetComponent(typeof(T)); }

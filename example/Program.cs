@@ -83,6 +83,10 @@ namespace Example
                 GameServer.Push(GameServer.LastClient, events.GetRawText());
             else if (step.TryGetProperty("click", out JsonElement label))
                 Engine.ClickGui(label.GetString());
+            else if (step.TryGetProperty("look", out JsonElement look))
+                Look(look.GetString());
+            else if (step.TryGetProperty("listen", out JsonElement field))
+                Listen(step, field.GetString());
         }
 
         // "connect": before the first scene, a client connects to the game-server stand-in, is handed on
@@ -119,6 +123,32 @@ namespace Example
             object[] values = method.GetParameters().Select((p, i) => Convert(args[i], p.ParameterType)).ToArray();
             object result = method.Invoke(method.IsStatic ? null : script, values);
             if (result is System.Collections.IEnumerator routine) ((MonoBehaviour)script).StartCoroutine(routine);
+            else if (method.ReturnType != typeof(void))
+                Engine.Print("[return] " + target + ": " + (result is UnityEngine.Object o ? (o ? o.name : "null")
+                    : JsonSerializer.Serialize(result, new JsonSerializerOptions { IncludeFields = true })));
+        }
+
+        // "look": the object at that path prints where it is and the sprite it shows, or that it is gone.
+        static void Look(string path)
+        {
+            GameObject go = Engine.FindPath(path);
+            if (go == null) { Engine.Print("[look] " + path + ": gone"); return; }
+            Vector3 p = go.transform.position;
+            Image image = go.GetComponents<Image>().FirstOrDefault();
+            SpriteRenderer sr = go.GetComponents<SpriteRenderer>().FirstOrDefault();
+            Sprite sprite = image != null ? image.sprite : sr != null ? sr.sprite : null;
+            Engine.Print(string.Format(System.Globalization.CultureInfo.InvariantCulture, "[look] {0}: ({1:0.##}, {2:0.##}, {3:0.##}){4}",
+                path, p.x, p.y, p.z, sprite ? " sprite " + sprite.name : ""));
+        }
+
+        // "listen": "Script.field" - a two-int UnityEvent of the script at "path" prints each call, as a
+        // listener wired in the editor would get it.
+        static void Listen(JsonElement step, string target)
+        {
+            string[] parts = target.Split('.');
+            Component script = Find(step).GetComponent(Engine.ResolveType(parts[0]));
+            var ev = (UnityEngine.Events.UnityEvent<int, int>)script.GetType().GetField(parts[1]).GetValue(script);
+            ev.AddListener((a, b) => Engine.Print("[event] " + target + " " + a + " " + b));
         }
 
         static object Convert(JsonElement value, Type type)

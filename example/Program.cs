@@ -55,8 +55,8 @@ namespace Example
                     else PlayerPrefs.SetString(p.Name, p.Value.GetString());
             if (s.TryGetProperty("webRoot", out JsonElement web)) Engine.WebRoot = Path.Combine(dir, web.GetString());
             if (s.TryGetProperty("version", out JsonElement version)) Application.version = version.GetString();
-            if (s.TryGetProperty("facebookToken", out JsonElement token))
-                Facebook.Unity.FB.StandInToken = token.ValueKind == JsonValueKind.String ? token.GetString() : null;
+            Facebook.Unity.FB.StandInToken = s.TryGetProperty("facebookToken", out JsonElement token) && token.ValueKind == JsonValueKind.String ? token.GetString() : null;
+            Facebook.Unity.FB.StandInAppLink = s.TryGetProperty("facebookAppLink", out JsonElement link) ? link.GetString() : null;
             if (s.TryGetProperty("server", out JsonElement rules)) GameServer.LoadRules(rules.GetRawText());
             if (s.TryGetProperty("connect", out JsonElement user)) Connect(user.GetString());
             Engine.LoadScene(s.GetProperty("scene").GetString());

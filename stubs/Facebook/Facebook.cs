@@ -74,8 +74,10 @@ namespace Facebook.Unity
 
         public static class Mobile
         {
+            // the token of the player signed in to Facebook on the device (the scenario's); none is an error
             public static void RefreshCurrentAccessToken(FacebookDelegate<IAccessTokenRefreshResult> callback)
             {
+                if (StandInToken != null) AccessToken.CurrentAccessToken = new AccessToken { TokenString = StandInToken, UserId = "1" };
                 var t = AccessToken.CurrentAccessToken;
                 callback(t == null ? new Result { Error = "no access token" } : new Result { AccessToken = t });
             }

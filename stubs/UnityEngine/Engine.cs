@@ -10,7 +10,8 @@
  *     Func<string, Type> ResolveType;     script type name -> Type (default: search loaded assemblies)
  *     bool IsGameServerHost(string host); "127.0.0.1" / "localhost"
  *     void Reset();                       destroy everything, clear PlayerPrefs, time 0, no scene, new
- *                                         persistentDataPath folder, clear pending clicks
+ *                                         persistentDataPath folder, clear pending clicks, no
+ *                                         Facebook token
  *     void LoadScene(string name);        build the scene now
  *     void Frame();                       run one frame
  *     void RunFor(float seconds);         frames until that much game time has passed
@@ -67,6 +68,12 @@ namespace UnityEngine
 
         public static void Reset()
         {
+            // objects of the last run read as destroyed (null), as after a new start of the player
+            foreach (var g in roots.SelectMany(r => r.Tree()).ToList())
+            {
+                foreach (var c in g.comps) c.destroyed = true;
+                g.destroyed = true;
+            }
             roots.Clear(); components.Clear(); coroutines.Clear(); timers.Clear(); destroys.Clear();
             pendingClicks.Clear(); clicks.Clear(); contacts.Clear(); placeholdersOf.Clear();
             pendingScene = null; sceneName = ""; time = 0; frame = 0;
@@ -74,6 +81,7 @@ namespace UnityEngine
             Network.player = new NetworkPlayer();
             Input.mousePosition = Vector3.zero; Random.Seed();
             Application.persistentDataPath = Application.NewDataPath();
+            Facebook.Unity.AccessToken.CurrentAccessToken = null;
         }
 
         public static void ClickGui(string label) { pendingClicks.Add(label); }
@@ -209,7 +217,8 @@ namespace UnityEngine
             Type t;
             if (typeCache.TryGetValue(name, out t)) return t;
             t = AppDomain.CurrentDomain.GetAssemblies().SelectMany(a => { try { return a.GetTypes(); } catch (ReflectionTypeLoadException e) { return e.Types.Where(x => x != null).ToArray(); } })
-                .Where(x => x.FullName == name || x.Name == name).OrderBy(x => x.FullName == name ? 0 : 1).FirstOrDefault();
+                .Where(x => x.FullName == name || x.Name == name).OrderBy(x => x.FullName == name ? 0 : 1)
+                .ThenBy(x => typeof(Component).IsAssignableFrom(x) ? 0 : 1).FirstOrDefault();
             return typeCache[name] = t;
         }
 

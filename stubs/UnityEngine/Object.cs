@@ -169,7 +169,7 @@ namespace UnityEngine
             }
         }
 
-        List<GameObject> Tree()
+        internal List<GameObject> Tree()
         {
             var l = new List<GameObject> { this };
             foreach (var c in _transform.children) l.AddRange(c.gameObject.Tree());

@@ -57,8 +57,10 @@ namespace Example
             Application.version = s.TryGetProperty("version", out JsonElement version) ? version.GetString() : "1.0.0";
             Facebook.Unity.FB.StandInToken = s.TryGetProperty("facebookToken", out JsonElement token)
                 && token.ValueKind == JsonValueKind.String ? token.GetString() : null;
+            Facebook.Unity.FB.StandInAppLink = s.TryGetProperty("facebookAppLink", out JsonElement link) ? link.GetString() : null;
             Facebook.Unity.FB.LogOut();
             if (s.TryGetProperty("server", out JsonElement rules)) GameServer.LoadRules(rules.GetRawText());
+            if (s.TryGetProperty("connect", out JsonElement user)) Connect(user.GetString());
             Engine.LoadScene(s.GetProperty("scene").GetString());
             Engine.Frame();
             if (s.TryGetProperty("steps", out JsonElement steps))
@@ -83,6 +85,23 @@ namespace Example
                 GameServer.Push(GameServer.LastClient, events.GetRawText());
             else if (step.TryGetProperty("click", out JsonElement label))
                 Engine.ClickGui(label.GetString());
+            else if (step.TryGetProperty("look", out JsonElement look))
+                Look(look.GetString());
+            else if (step.TryGetProperty("listen", out JsonElement field))
+                Listen(step, field.GetString());
+        }
+
+        // "connect": before the first scene, a client connects to the game-server address setting, is handed on
+        // as LoginManager hands it, and logs in with that name; the "login" rule answers (login, room join).
+        static void Connect(string userName)
+        {
+            SmartFox sfs = new SmartFox();
+            sfs.Connect(new Sfs2X.Util.ConfigData { Host = LoginConfig.getKeyHash(), Port = 9933, Zone = ConstantData.ZONE_ID });
+            sfs.ProcessEvents();
+            SmartFoxConnection.Connection = sfs;
+            ServerConnection.Instance.sfs = sfs;
+            sfs.Send(new Sfs2X.Requests.LoginRequest(userName, string.Empty, ConstantData.ZONE_ID, new Sfs2X.Entities.Data.SFSObject()));
+            sfs.ProcessEvents();
         }
 
         static GameObject Find(JsonElement step)
@@ -93,21 +112,50 @@ namespace Example
             return go;
         }
 
-        // "call": "Script.Method" on the object at "path", with "args" converted to the parameter types.
+        // "call": "Script.Method" on the object at "path" (a class that is no script: on a new one), with
+        // "args" converted to the parameter types (a SmartFox parameter takes the connected client).
         static void Call(JsonElement step, string target)
         {
             string[] parts = target.Split('.');
-            Component script = Find(step).GetComponent(Engine.ResolveType(parts[0]));
+            Type type = Engine.ResolveType(parts[0]);
+            object script = typeof(Component).IsAssignableFrom(type) ? Find(step).GetComponent(type) : Activator.CreateInstance(type);
             JsonElement[] args = step.TryGetProperty("args", out JsonElement a) ? a.EnumerateArray().ToArray() : new JsonElement[0];
             MethodInfo method = script.GetType().GetMethods(BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance | BindingFlags.Static)
                 .First(m => m.Name == parts[1] && m.GetParameters().Length == args.Length);
             object[] values = method.GetParameters().Select((p, i) => Convert(args[i], p.ParameterType)).ToArray();
             object result = method.Invoke(method.IsStatic ? null : script, values);
             if (result is System.Collections.IEnumerator routine) ((MonoBehaviour)script).StartCoroutine(routine);
+            else if (method.ReturnType != typeof(void))
+                Engine.Print("[return] " + target + ": " + (result is UnityEngine.Object o ? (o ? o.name : "null")
+                    : JsonSerializer.Serialize(result, new JsonSerializerOptions { IncludeFields = true })));
+        }
+
+        // "look": the object at that path prints where it is and the sprite it shows, or that it is gone.
+        static void Look(string path)
+        {
+            GameObject go = Engine.FindPath(path);
+            if (go == null) { Engine.Print("[look] " + path + ": gone"); return; }
+            Vector3 p = go.transform.position;
+            Image image = go.GetComponents<Image>().FirstOrDefault();
+            SpriteRenderer sr = go.GetComponents<SpriteRenderer>().FirstOrDefault();
+            Sprite sprite = image != null ? image.sprite : sr != null ? sr.sprite : null;
+            Engine.Print(string.Format(System.Globalization.CultureInfo.InvariantCulture, "[look] {0}: ({1:0.##}, {2:0.##}, {3:0.##}){4}",
+                path, p.x, p.y, p.z, sprite ? " sprite " + sprite.name : ""));
+        }
+
+        // "listen": "Script.field" - a two-int UnityEvent of the script at "path" prints each call, as a
+        // listener wired in the editor would get it.
+        static void Listen(JsonElement step, string target)
+        {
+            string[] parts = target.Split('.');
+            Component script = Find(step).GetComponent(Engine.ResolveType(parts[0]));
+            var ev = (UnityEngine.Events.UnityEvent<int, int>)script.GetType().GetField(parts[1]).GetValue(script);
+            ev.AddListener((a, b) => Engine.Print("[event] " + target + " " + a + " " + b));
         }
 
         static object Convert(JsonElement value, Type type)
         {
+            if (type == typeof(SmartFox)) return SmartFoxConnection.Connection;
             if (type == typeof(Sfs2X.Entities.Data.ISFSObject) || type == typeof(Sfs2X.Entities.Data.SFSObject))
                 return Sfs2X.Entities.Data.SFSObject.NewFromJsonData(value.GetRawText());
             return JsonSerializer.Deserialize(value.GetRawText(), type, new JsonSerializerOptions { IncludeFields = true });

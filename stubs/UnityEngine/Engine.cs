@@ -10,7 +10,8 @@
  *     Func<string, Type> ResolveType;     script type name -> Type (default: search loaded assemblies)
  *     bool IsGameServerHost(string host); "127.0.0.1" / "localhost"
  *     void Reset();                       destroy everything, clear PlayerPrefs, time 0, no scene, new
- *                                         persistentDataPath folder, clear pending clicks
+ *                                         persistentDataPath folder, clear pending clicks, no
+ *                                         Facebook token
  *     void LoadScene(string name);        build the scene now
  *     void Frame();                       run one frame
  *     void RunFor(float seconds);         frames until that much game time has passed
@@ -57,6 +58,7 @@ namespace UnityEngine
         internal static HashSet<string> pendingClicks = new HashSet<string>(), clicks = new HashSet<string>();
         internal static HashSet<(Collider2D, Collider2D)> contacts = new HashSet<(Collider2D, Collider2D)>();
         internal static string pendingScene;
+        internal static List<Component> building;
         static int placeholderDepth;
         static Dictionary<GameObject, List<GameObject>> placeholdersOf = new Dictionary<GameObject, List<GameObject>>();
 
@@ -66,6 +68,12 @@ namespace UnityEngine
 
         public static void Reset()
         {
+            // objects of the last run read as destroyed (null), as after a new start of the player
+            foreach (var g in roots.SelectMany(r => r.Tree()).ToList())
+            {
+                foreach (var c in g.comps) c.destroyed = true;
+                g.destroyed = true;
+            }
             roots.Clear(); components.Clear(); coroutines.Clear(); timers.Clear(); destroys.Clear();
             pendingClicks.Clear(); clicks.Clear(); contacts.Clear(); placeholdersOf.Clear();
             pendingScene = null; sceneName = ""; time = 0; frame = 0;
@@ -73,6 +81,7 @@ namespace UnityEngine
             Network.player = new NetworkPlayer();
             Input.mousePosition = Vector3.zero; Random.Seed();
             Application.persistentDataPath = Application.NewDataPath();
+            Facebook.Unity.AccessToken.CurrentAccessToken = null;
         }
 
         public static void ClickGui(string label) { pendingClicks.Add(label); }
@@ -171,13 +180,18 @@ namespace UnityEngine
             if (SceneTable == null || !SceneTable.TryGetValue(name, out specs)) return;
             var made = new List<KeyValuePair<GameObject, SceneObjectSpec>>();
             foreach (var s in specs) Build(s, null, made);
+            // every script of the scene is on its object before the first Awake, as in Unity
+            building = new List<Component>();
             foreach (var m in made)
                 foreach (var script in m.Value.scripts ?? new string[0])
                 {
                     Type t = ResolveType(script);
-                    if (t == null) throw new Exception("unknown script " + script);
+                    if (t == null) { building = null; throw new Exception("unknown script " + script); }
                     m.Key.Add(t, true);
                 }
+            var woken = building;
+            building = null;
+            foreach (var c in woken) if (c) c.gameObject.Wake(c);
         }
 
         static void Build(SceneObjectSpec s, Transform parent, List<KeyValuePair<GameObject, SceneObjectSpec>> made)
@@ -203,7 +217,8 @@ namespace UnityEngine
             Type t;
             if (typeCache.TryGetValue(name, out t)) return t;
             t = AppDomain.CurrentDomain.GetAssemblies().SelectMany(a => { try { return a.GetTypes(); } catch (ReflectionTypeLoadException e) { return e.Types.Where(x => x != null).ToArray(); } })
-                .Where(x => x.FullName == name || x.Name == name).OrderBy(x => x.FullName == name ? 0 : 1).FirstOrDefault();
+                .Where(x => x.FullName == name || x.Name == name).OrderBy(x => x.FullName == name ? 0 : 1)
+                .ThenBy(x => typeof(Component).IsAssignableFrom(x) ? 0 : 1).FirstOrDefault();
             return typeCache[name] = t;
         }
 

@@ -1,7 +1,9 @@
 /*
  * Stand-in for the Unity engine: the frame loop, the scene table, placeholders and the screen printout.
  * Its own API for the host (not Unity's):
- *   class SceneObjectSpec { string name; string[] scripts; List<SceneObjectSpec> children; }
+ *   class SceneObjectSpec { string name; string[] scripts; List<SceneObjectSpec> children;
+ *                           float[] position;     its local position (x, y[, z])
+ *                           bool inactive; }      built inactive (a panel that starts hidden)
  *   static class Engine {
  *     float FixedDeltaTime = 0.02f;       game time of one frame (Time.deltaTime)
  *     int PlaceholderCount = 52;          entries of a placeholder list/array field (a deck of cards)
@@ -36,6 +38,8 @@ namespace UnityEngine
         public string name;
         public string[] scripts;
         public List<SceneObjectSpec> children;
+        public float[] position;
+        public bool inactive;
     }
 
     public static class Engine
@@ -196,8 +200,9 @@ namespace UnityEngine
 
         static void Build(SceneObjectSpec s, Transform parent, List<KeyValuePair<GameObject, SceneObjectSpec>> made)
         {
-            var go = new GameObject(s.name);
+            var go = new GameObject(s.name) { activeSelf = !s.inactive };
             if (parent != null) go.transform.SetParent(parent, false);
+            if (s.position != null) go.transform.localPosition = new Vector3(s.position[0], s.position[1], s.position.Length > 2 ? s.position[2] : 0);
             made.Add(new KeyValuePair<GameObject, SceneObjectSpec>(go, s));
             foreach (var c in s.children ?? new List<SceneObjectSpec>()) Build(c, go.transform, made);
         }
@@ -251,7 +256,8 @@ namespace UnityEngine
             foreach (var c in go.comps.ToList()) Send(c, name, args);
         }
 
-        // placeholders: serialized UnityEngine.Object fields left null get blank stand-ins
+        // placeholders: serialized UnityEngine.Object fields left null get blank stand-ins, or the
+        // scene-table child of the script's object that has the blank's name
         internal static void FillPlaceholders(Component c)
         {
             if (c.GetType().Assembly == typeof(Engine).Assembly || placeholderDepth > 2) return;
@@ -263,13 +269,13 @@ namespace UnityEngine
                 {
                     Type ft = f.FieldType;
                     object v = f.GetValue(c);
-                    if (typeof(Object).IsAssignableFrom(ft)) { if (!(v as Object)) f.SetValue(c, Blank(ft, f.Name)); }
+                    if (typeof(Object).IsAssignableFrom(ft)) { if (!(v as Object)) f.SetValue(c, Blank(c, ft, f.Name)); }
                     else if (ft.IsArray && typeof(Object).IsAssignableFrom(ft.GetElementType()))
                     {
                         if (v == null || ((Array)v).Length == 0)
                         {
                             var a = Array.CreateInstance(ft.GetElementType(), PlaceholderCount);
-                            for (int i = 0; i < a.Length; i++) a.SetValue(Blank(ft.GetElementType(), f.Name + i), i);
+                            for (int i = 0; i < a.Length; i++) a.SetValue(Blank(c, ft.GetElementType(), f.Name + i), i);
                             f.SetValue(c, a);
                         }
                     }
@@ -277,7 +283,7 @@ namespace UnityEngine
                     {
                         var l = (IList)v;
                         if (l == null) f.SetValue(c, l = (IList)Activator.CreateInstance(ft));
-                        if (l.Count == 0) for (int i = 0; i < PlaceholderCount; i++) l.Add(Blank(ft.GetGenericArguments()[0], f.Name + i));
+                        if (l.Count == 0) for (int i = 0; i < PlaceholderCount; i++) l.Add(Blank(c, ft.GetGenericArguments()[0], f.Name + i));
                     }
                     else if (v == null) f.SetValue(c, SerializedDefault(ft));
                 }
@@ -317,15 +323,15 @@ namespace UnityEngine
                     if (!f.IsInitOnly && !f.IsDefined(typeof(NonSerializedAttribute), false) && (f.IsPublic || f.IsDefined(typeof(SerializeField), true))) yield return f;
         }
 
-        static Object Blank(Type t, string name)
+        static Object Blank(Component owner, Type t, string name)
         {
             if (typeof(GameObject) == t || typeof(Component).IsAssignableFrom(t))
             {
-                var go = new GameObject(name) { placeholder = true };
+                var go = owner.transform.children.Select(x => x.gameObject).FirstOrDefault(x => x.name == name && !x.placeholder) ?? new GameObject(name) { placeholder = true };
                 if (t == typeof(GameObject)) return go;
                 if (typeof(Transform).IsAssignableFrom(t)) return go.transform;
                 if (t.IsAbstract || t.IsInterface) return null;
-                return go.GetComponent(t);
+                return go.GetComponent(t) ?? go.AddComponent(t);
             }
             if (t.IsAbstract) return null;
             var o = (Object)Activator.CreateInstance(t, true);

@@ -82,6 +82,8 @@ namespace Example
                 GameServer.Push(GameServer.LastClient, events.GetRawText());
             else if (step.TryGetProperty("click", out JsonElement label))
                 Engine.ClickGui(label.GetString());
+            else if (step.TryGetProperty("print", out JsonElement member))
+                Print(step, member.GetString());
         }
 
         static GameObject Find(JsonElement step)
@@ -92,13 +94,15 @@ namespace Example
             return go;
         }
 
-        // "call": "Script.Method" on the object at "path", with "args" converted to the parameter types.
+        // "call": "Script.Method" on the object at "path" (or a static method of a class, no "path"),
+        // with "args" converted to the parameter types.
         static void Call(JsonElement step, string target)
         {
             string[] parts = target.Split('.');
-            Component script = Find(step).GetComponent(Engine.ResolveType(parts[0]));
+            Type type = Engine.ResolveType(parts[0]);
+            Component script = typeof(Component).IsAssignableFrom(type) ? Find(step).GetComponent(type) : null;
             JsonElement[] args = step.TryGetProperty("args", out JsonElement a) ? a.EnumerateArray().ToArray() : new JsonElement[0];
-            MethodInfo method = script.GetType().GetMethods(BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance | BindingFlags.Static)
+            MethodInfo method = (script == null ? type : script.GetType()).GetMethods(BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance | BindingFlags.Static)
                 .First(m => m.Name == parts[1] && m.GetParameters().Length == args.Length);
             object[] values = method.GetParameters().Select((p, i) => Convert(args[i], p.ParameterType)).ToArray();
             object result = method.Invoke(method.IsStatic ? null : script, values);
@@ -109,7 +113,23 @@ namespace Example
         {
             if (type == typeof(Sfs2X.Entities.Data.ISFSObject) || type == typeof(Sfs2X.Entities.Data.SFSObject))
                 return Sfs2X.Entities.Data.SFSObject.NewFromJsonData(value.GetRawText());
+            if (type == typeof(Sfs2X.Entities.User))
+                return GameServer.MakeUser(GameServer.LastClient, value);
             return JsonSerializer.Deserialize(value.GetRawText(), type, new JsonSerializerOptions { IncludeFields = true });
+        }
+
+        // "print": "Script.member[.member...]" of the object at "path": one line with the value.
+        static void Print(JsonElement step, string target)
+        {
+            string[] parts = target.Split('.');
+            object value = Find(step).GetComponent(Engine.ResolveType(parts[0]));
+            foreach (string name in parts.Skip(1))
+            {
+                Type t = value.GetType();
+                PropertyInfo p = t.GetProperty(name);
+                value = p != null ? p.GetValue(value) : t.GetField(name, BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance).GetValue(value);
+            }
+            Engine.Print("[print] " + step.GetProperty("path").GetString() + " " + target + ": " + (value == null ? "null" : value));
         }
 
         // "pointer": "down" | "drag" | "up" on the object at "path"; a drag moves the pointer to "position".

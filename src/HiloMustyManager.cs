@@ -112,10 +112,10 @@ public class HiloMustyManager : MonoBehaviour
                 }
                 else
                 {
-                    Sprite spriteNormal = spriteAllInSelect;
+                    Sprite spriteNormal = spriteAllInNormal;
                     if(indexMusty >= 0)
                     {
-                        spriteNormal = listSpriteMustySelect[indexMusty];
+                        spriteNormal = listSpriteMustyNormal[indexMusty];
                     }
                     objectBT.GetComponent<Button>().GetComponent<Image>().sprite = spriteNormal;
                     objectBT.transform.localScale = new Vector3(1, 1, 1);

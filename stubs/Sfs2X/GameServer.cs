@@ -119,7 +119,7 @@ namespace Sfs2X
             return vars;
         }
 
-        static User MakeUser(SmartFox client, JsonElement e)
+        public static User MakeUser(SmartFox client, JsonElement e)
         {
             return new User { client = client, Id = Int(e, "id"), Name = Field(e, "name") as string, PlayerId = Int(e, "playerId"), vars = Vars(e) };
         }

@@ -100,7 +100,7 @@ namespace Example
         {
             string[] parts = target.Split('.');
             Type type = Engine.ResolveType(parts[0]);
-            Component script = typeof(Component).IsAssignableFrom(type) ? Find(step).GetComponent(type) : null;
+            Component script = step.TryGetProperty("path", out _) ? Find(step).GetComponent(type) : null;
             JsonElement[] args = step.TryGetProperty("args", out JsonElement a) ? a.EnumerateArray().ToArray() : new JsonElement[0];
             MethodInfo method = (script == null ? type : script.GetType()).GetMethods(BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance | BindingFlags.Static)
                 .First(m => m.Name == parts[1] && m.GetParameters().Length == args.Length);

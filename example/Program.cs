@@ -44,6 +44,7 @@ namespace Example
         public static void Run(string scenario, string dir)
         {
             JsonElement s = JsonDocument.Parse(scenario).RootElement;
+            ResetStatics();
             Engine.Reset();
             GameServer.Reset();
             Engine.SceneTable = JsonSerializer.Deserialize<Dictionary<string, List<SceneObjectSpec>>>(
@@ -66,6 +67,18 @@ namespace Example
                     Step(step);
                     Engine.Frame();
                 }
+        }
+
+        // Each run starts the game afresh: its static fields go back to their first values.
+        static List<KeyValuePair<FieldInfo, object>> statics;
+        static void ResetStatics()
+        {
+            if (statics != null)
+                foreach (KeyValuePair<FieldInfo, object> f in statics) f.Key.SetValue(null, f.Value);
+            else
+                statics = Assembly.Load("Game").GetTypes().Where(t => !t.ContainsGenericParameters)
+                    .SelectMany(t => t.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic))
+                    .Where(f => !f.IsLiteral && !f.IsInitOnly).Select(f => new KeyValuePair<FieldInfo, object>(f, f.GetValue(null))).ToList();
         }
 
         static void Step(JsonElement step)
@@ -122,7 +135,7 @@ namespace Example
         static void Print(JsonElement step, string target)
         {
             string[] parts = target.Split('.');
-            object value = Find(step).GetComponent(Engine.ResolveType(parts[0]));
+            object value = Find(step).GetComponents<Component>().First(c => IsA(c.GetType(), parts[0]));
             foreach (string name in parts.Skip(1))
             {
                 Type t = value.GetType();
@@ -131,6 +144,8 @@ namespace Example
             }
             Engine.Print("[print] " + step.GetProperty("path").GetString() + " " + target + ": " + (value == null ? "null" : value));
         }
+
+        static bool IsA(Type t, string name) { return t != null && (t.Name == name || IsA(t.BaseType, name)); }
 
         // "pointer": "down" | "drag" | "up" on the object at "path"; a drag moves the pointer to "position".
         static void Pointer(GameObject go, string action, JsonElement step)

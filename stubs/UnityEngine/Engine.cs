@@ -68,6 +68,7 @@ namespace UnityEngine
 
         public static void Reset()
         {
+            foreach (var c in components) c.destroyed = c.gameObject.destroyed = true;
             roots.Clear(); components.Clear(); coroutines.Clear(); timers.Clear(); destroys.Clear();
             pendingClicks.Clear(); clicks.Clear(); contacts.Clear(); placeholdersOf.Clear();
             pendingScene = null; sceneName = ""; time = 0; frame = 0;

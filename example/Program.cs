@@ -107,15 +107,13 @@ namespace Example
             return go;
         }
 
-        // "call": "Script.Method" on the object at "path" (or a static method of a class, no "path"),
-        // with "args" converted to the parameter types.
+        // "call": "Script.Method" on the object at "path", with "args" converted to the parameter types.
         static void Call(JsonElement step, string target)
         {
             string[] parts = target.Split('.');
-            Type type = Engine.ResolveType(parts[0]);
-            Component script = step.TryGetProperty("path", out _) ? Find(step).GetComponent(type) : null;
+            Component script = Find(step).GetComponent(Engine.ResolveType(parts[0]));
             JsonElement[] args = step.TryGetProperty("args", out JsonElement a) ? a.EnumerateArray().ToArray() : new JsonElement[0];
-            MethodInfo method = (script == null ? type : script.GetType()).GetMethods(BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance | BindingFlags.Static)
+            MethodInfo method = script.GetType().GetMethods(BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance | BindingFlags.Static)
                 .First(m => m.Name == parts[1] && m.GetParameters().Length == args.Length);
             object[] values = method.GetParameters().Select((p, i) => Convert(args[i], p.ParameterType)).ToArray();
             object result = method.Invoke(method.IsStatic ? null : script, values);

@@ -1,8 +1,7 @@
 /*
  * Stand-in for the Unity engine: the frame loop, the scene table, placeholders and the screen printout.
  * Its own API for the host (not Unity's):
- *   class SceneObjectSpec { string name; string[] scripts; List<SceneObjectSpec> children;
- *                           int placeholders; }   entries of its scripts' placeholder lists (0: PlaceholderCount)
+ *   class SceneObjectSpec { string name; string[] scripts; List<SceneObjectSpec> children; }
  *   static class Engine {
  *     float FixedDeltaTime = 0.02f;       game time of one frame (Time.deltaTime)
  *     int PlaceholderCount = 52;          entries of a placeholder list/array field (a deck of cards)
@@ -36,7 +35,6 @@ namespace UnityEngine
         public string name;
         public string[] scripts;
         public List<SceneObjectSpec> children;
-        public int placeholders;
     }
 
     public static class Engine
@@ -174,18 +172,13 @@ namespace UnityEngine
             if (SceneTable == null || !SceneTable.TryGetValue(name, out specs)) return;
             var made = new List<KeyValuePair<GameObject, SceneObjectSpec>>();
             foreach (var s in specs) Build(s, null, made);
-            int count = PlaceholderCount;
             foreach (var m in made)
-            {
-                if (m.Value.placeholders > 0) PlaceholderCount = m.Value.placeholders;
                 foreach (var script in m.Value.scripts ?? new string[0])
                 {
                     Type t = ResolveType(script);
                     if (t == null) throw new Exception("unknown script " + script);
                     m.Key.Add(t, true);
                 }
-                PlaceholderCount = count;
-            }
         }
 
         static void Build(SceneObjectSpec s, Transform parent, List<KeyValuePair<GameObject, SceneObjectSpec>> made)

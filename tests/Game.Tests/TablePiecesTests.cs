@@ -39,22 +39,23 @@ namespace Game.Tests
         public void ChipButtonsSetUpFromMoneyAndChooseAValue()
         {
             string output = Host.Run("hilo-table.json");
-            Assert.Contains("[print] listButtonMustyChip0 Image.sprite: listSpriteMustySelect5", output);
-            Assert.Contains("[print] listButtonMustyChip3 Image.sprite: listSpriteMustyNormal8", output);
-            Assert.Contains("[print] HiloMusty HiloMustyManager.moneySelectCurrent: 500", output);
-            Assert.Contains("[print] listButtonMustyChip0 Image.sprite: listSpriteMustyNormal5\n[print] listButtonMustyChip0 Transform.localScale: (1.0, 1.0, 1.0)", output);
-            Assert.Contains("[print] listButtonMustyChip2 Image.sprite: listSpriteMustySelect7\n[print] listButtonMustyChip2 Transform.localScale: (1.5, 1.5, 0.0)", output);
-            Assert.Contains("[print] HiloMusty HiloMustyManager.moneySelectCurrent: 5000", output);
+            Assert.Contains("[sprite] listButtonMustyChip0: listSpriteMustySelect5\n[sprite] listButtonMustyChip1: listSpriteMustyNormal6\n"
+                + "[sprite] listButtonMustyChip2: listSpriteMustyNormal7\n[sprite] listButtonMustyChip3: listSpriteMustyNormal8\n"
+                + "[print] listButtonMustyChip0 Transform.localScale: (1.5, 1.5, 0.0)\n[print] HiloMusty HiloMustyManager.moneySelectCurrent: 500\n", output);
+            Assert.Contains("[sprite] listButtonMustyChip0: listSpriteMustyNormal5\n[sprite] listButtonMustyChip2: listSpriteMustySelect7\n"
+                + "[print] listButtonMustyChip0 Transform.localScale: (1.0, 1.0, 1.0)\n[print] listButtonMustyChip2 Transform.localScale: (1.5, 1.5, 0.0)\n"
+                + "[print] HiloMusty HiloMustyManager.moneySelectCurrent: 5000\n", output);
         }
 
         [Fact]
         public void AllInBetsAllMoneyAndGivesWayToAChip()
         {
             string output = Run("hilo-table.json", Musty("processMustyByChip", "250000"), Musty("onClickChangeMusty", "4"),
-                Print("Image.sprite", "listButtonMustyChip4"), Print("HiloMustyManager.moneySelectCurrent", "HiloMusty"),
-                Musty("onClickChangeMusty", "1"), Print("Image.sprite", "listButtonMustyChip4"), Print("HiloMustyManager.moneySelectCurrent", "HiloMusty"));
-            Assert.Contains("listButtonMustyChip4 Image.sprite: spriteAllInSelect\n[print] HiloMusty HiloMustyManager.moneySelectCurrent: 250000", output);
-            Assert.Contains("listButtonMustyChip4 Image.sprite: spriteAllInNormal\n[print] HiloMusty HiloMustyManager.moneySelectCurrent: 1000", output);
+                Print("HiloMustyManager.moneySelectCurrent", "HiloMusty"), Musty("onClickChangeMusty", "1"), Print("HiloMustyManager.moneySelectCurrent", "HiloMusty"));
+            Assert.Contains("[sprite] listButtonMustyChip0: listSpriteMustyNormal5\n[sprite] listButtonMustyChip4: spriteAllInSelect\n"
+                + "[print] HiloMusty HiloMustyManager.moneySelectCurrent: 250000\n", output);
+            Assert.Contains("[sprite] listButtonMustyChip4: spriteAllInNormal\n[sprite] listButtonMustyChip1: listSpriteMustySelect6\n"
+                + "[print] HiloMusty HiloMustyManager.moneySelectCurrent: 1000\n", output);
         }
 
         [Fact]
@@ -70,8 +71,9 @@ namespace Game.Tests
         public void MoneyChangeKeepsTheChosenButton()
         {
             string output = Run("hilo-table.json", Musty("processMustyByChip", "250000"), Musty("onClickChangeMusty", "2"),
-                Musty("processReviewMusty", "2500000"), Print("Image.sprite", "listButtonMustyChip2"), Print("HiloMustyManager.moneySelectCurrent", "HiloMusty"));
-            Assert.Contains("listButtonMustyChip2 Image.sprite: listSpriteMustySelect9\n[print] HiloMusty HiloMustyManager.moneySelectCurrent: 50000", output);
+                Musty("processReviewMusty", "2500000"), Print("HiloMustyManager.moneySelectCurrent", "HiloMusty"));
+            Assert.Contains("[sprite] listButtonMustyChip2: listSpriteMustySelect9\n[sprite] listButtonMustyChip3: listSpriteMustyNormal10\n"
+                + "[print] HiloMusty HiloMustyManager.moneySelectCurrent: 50000\n", output);
         }
 
         [Fact]
@@ -98,7 +100,7 @@ namespace Game.Tests
             Assert.Contains("source_action AudioSource.clip: soundYouWin\n[print] source_action AudioSource.clip: soundChipWin", output);
             Assert.Contains("source_ground AudioSource.isPlaying: False\n[print] Managers AudioAllManager.IsAudioOn: False", output);
             Assert.Contains("[text] textMessage: You are only allowed to place up to 5 times", output);
-            Assert.Contains("History/Dice0 Image.sprite: listSpriteDice1\n[print] History/Dice2 Image.sprite: listSpriteDice5", output);
+            Assert.Contains("[sprite] History/Dice0: listSpriteDice1\n[sprite] History/Dice1: listSpriteDice4\n[sprite] History/Dice2: listSpriteDice5", output);
             Assert.Contains("BetFastController.CountAllIn: 1\n[print] BetFast BetFastController.CountAllIn: 0", output);
         }
 
@@ -122,7 +124,9 @@ namespace Game.Tests
         [Fact]
         public void HiloLobbyGreetsThePlayer()
         {
-            Assert.EndsWith("[scene] HiloLobbyScene\n[text] textUserInfo: Hello UserId: bob\n", Host.Run("hilo-lobby.json").Replace("\r", ""));
+            string output = Host.Run("hilo-lobby.json");
+            Assert.Contains("[send] subscribeGroup {\"groupId\":\"hilo\"}", output);
+            Assert.EndsWith("[scene] HiloLobbyScene\n[text] textUserInfo: Hello UserId: player42\n", output);
         }
 
         [Fact]
@@ -138,19 +142,20 @@ namespace Game.Tests
         {
             string output = Host.Run("hilo-language.json");
             Assert.Contains("[text] bt_rebet: Rebet\n[text] bt_double_bet: Double\n[text] bt_cancel: Cancel", output);
-            Assert.Contains("HIloLanguageSprite.img_bg2.sprite: hilo_table_en", output);
+            Assert.Contains("[send] autoJoin {}\n[scene] HiloScene\n", output);
+            Assert.Contains("[sprite] img_bg2: hilo_table_en", output);
         }
 
         [Fact]
         public void ShanSortedDealThirdCardsRevealAndResults()
         {
             string output = Host.Run("shan-table.json");
-            Assert.Contains("StackCardMe/Child0 SpriteRenderer.sprite: listCardFace0\n[print] trash/StackCardMe/Child1 SpriteRenderer.sprite: cardBack", output);
+            Assert.Contains("StackCardMe/Child0 SpriteRenderer.sprite: listCardFace12\n[print] trash/StackCardMe/Child1 SpriteRenderer.sprite: cardBack", output);
             Assert.Contains("[text] txtPoint: 4\n[hide] pointCardPrefab(Clone)\n[print] shan9 Transform.localScale: (1.5, 1.5, 1.0)", output);
-            Assert.Contains("StackCardMe/Child1 SpriteRenderer.sprite: listCardFace1\n[print] trash/StackCardMe/Child2 SpriteRenderer.sprite: cardBack", output);
-            Assert.Contains("[text] txtPoint: 7\n[print] trash/StackCardMe/Child2 SpriteRenderer.sprite: listCardFace2", output);
+            Assert.Contains("StackCardMe/Child1 SpriteRenderer.sprite: listCardFace25\n[print] trash/StackCardMe/Child2 SpriteRenderer.sprite: cardBack", output);
+            Assert.Contains("[text] txtPoint: 7\n[print] trash/StackCardMe/Child2 SpriteRenderer.sprite: listCardFace7", output);
             Assert.Contains("cardStackPrefab(Clone)/Child2 SpriteRenderer.sprite: cardBack\n[print] trash/cardStackPrefab(Clone) Transform.position: (-5.0, 2.5, 0.0)\n"
-                + "[print] trash/cardStackPrefab(Clone)/Child2 SpriteRenderer.sprite: listCardFace1", output);
+                + "[print] trash/cardStackPrefab(Clone)/Child2 SpriteRenderer.sprite: listCardFace3", output);
             Assert.Contains("youWinPrefab(Clone) Transform.position: (-5.0, 3.0, 0.0)\n[print] youLosePrefab(Clone) Transform.position: (0.0, -1.0, 0.0)\n"
                 + "[print] trash/StackCardMe/Child0 SpriteRenderer.color.r: 0.5", output);
             Assert.Contains("[text] txtXCount: x3\n[text] txtMoney: +3,000\n[text] txtMoney: -3,000\n[print] trash Transform.childCount: 0", output);

@@ -117,7 +117,7 @@ namespace Example
         {
             if (step.TryGetProperty("position", out JsonElement p))
                 Input.mousePosition = new Vector3(p[0].GetSingle(), p[1].GetSingle(), 0);
-            PointerEventData data = new PointerEventData { position = Input.mousePosition };
+            PointerEventData data = new PointerEventData { position = Input.mousePosition, pointerCurrentRaycast = new RaycastResult { gameObject = go } };
             if (action == "down") foreach (IPointerDownHandler h in go.GetComponents<IPointerDownHandler>()) h.OnPointerDown(data);
             if (action == "drag") foreach (IDragHandler h in go.GetComponents<IDragHandler>()) h.OnDrag(data);
             if (action == "up") foreach (IPointerUpHandler h in go.GetComponents<IPointerUpHandler>()) h.OnPointerUp(data);

@@ -83,6 +83,13 @@ public class LobbyManager : MonoBehaviour
         TopVipItems.Add(topVip);
     }
 
+    // Queues an announcement for the scrolling bar (ServerNotifyScript) and tells the bar.
+    public void AddNotifyInGame(string content)
+    {
+        NotifyInGame.Add(content);
+        GUIManager.Instance.NotifyGUIEvent(GUIEvent.GUI_INGAME_NOTIFY, content);
+    }
+
     public void SetConfigBM(int chanelId, double amount)
     {
         if (!ConfigBM.ContainsKey(chanelId))

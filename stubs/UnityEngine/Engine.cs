@@ -1,7 +1,7 @@
 /*
  * Stand-in for the Unity engine: the frame loop, the scene table, placeholders and the screen printout.
  * Its own API for the host (not Unity's):
- *   class SceneObjectSpec { string name; string[] scripts; List<SceneObjectSpec> children; }
+ *   class SceneObjectSpec { string name; string tag; string[] scripts; List<SceneObjectSpec> children; }
  *   static class Engine {
  *     float FixedDeltaTime = 0.02f;       game time of one frame (Time.deltaTime)
  *     int PlaceholderCount = 52;          entries of a placeholder list/array field (a deck of cards)
@@ -16,7 +16,7 @@
  *     void RunFor(float seconds);         frames until that much game time has passed
  *     event Action FrameStarted;          raised at the start of each frame
  *     void ClickGui(string label);        MenuBase.Button(label) is true in the next frame's OnGUI
- *     GameObject FindPath(string path);   a live object by "Root/Child/..." path
+ *     GameObject FindPath(string path);   a live object by "Root/Child/..." path ("Name#1": the second of that name)
  *     void Print(string line);            one screen line to Console.Out
  *   }
  * Also settable by the host: Application.version / identifier, Input.mousePosition, Screen.width / height,
@@ -33,6 +33,7 @@ namespace UnityEngine
     public class SceneObjectSpec
     {
         public string name;
+        public string tag;
         public string[] scripts;
         public List<SceneObjectSpec> children;
     }
@@ -183,6 +184,7 @@ namespace UnityEngine
         static void Build(SceneObjectSpec s, Transform parent, List<KeyValuePair<GameObject, SceneObjectSpec>> made)
         {
             var go = new GameObject(s.name);
+            if (s.tag != null) go.tag = s.tag;
             if (parent != null) go.transform.SetParent(parent, false);
             made.Add(new KeyValuePair<GameObject, SceneObjectSpec>(go, s));
             foreach (var c in s.children ?? new List<SceneObjectSpec>()) Build(c, go.transform, made);
@@ -191,10 +193,18 @@ namespace UnityEngine
         public static GameObject FindPath(string path)
         {
             string[] parts = path.Split('/');
-            Transform t = roots.Where(r => r.name == parts[0]).Select(r => r.transform).FirstOrDefault();
+            Transform t = Pick(roots.Select(r => r.transform), parts[0]);
             for (int i = 1; i < parts.Length && t != null; i++)
-                t = t.children.FirstOrDefault(c => c.name == parts[i]);
+                t = Pick(t.children, parts[i]);
             return t == null ? null : t.gameObject;
+        }
+
+        // "name#n": the n-th (from 0) of the objects with that name
+        static Transform Pick(IEnumerable<Transform> ts, string part)
+        {
+            int n = 0, k = part.LastIndexOf('#');
+            if (k > 0 && int.TryParse(part.Substring(k + 1), out n)) part = part.Substring(0, k);
+            return ts.Where(c => c.name == part).Skip(n).FirstOrDefault();
         }
 
         static Dictionary<string, Type> typeCache = new Dictionary<string, Type>();

@@ -314,7 +314,6 @@ namespace UnityEngine
             switch (wait)
             {
                 case WaitForSeconds w: return Engine.time >= since + w.seconds - 0.0001f;
-                case WaitForSecondsRealtime w: return Engine.time >= since + w.seconds - 0.0001f;
                 case CustomYieldInstruction w: return !w.keepWaiting;
                 case Coroutine c: return c.done;
                 default: return true;
@@ -345,8 +344,10 @@ namespace UnityEngine
     public class WaitForSecondsRealtime : CustomYieldInstruction
     {
         internal float seconds;
+        double until = -1;
         public WaitForSecondsRealtime(float time) { seconds = time; }
-        public override bool keepWaiting { get { return false; } }
+        // waited as a nested routine: game time from its first check
+        public override bool keepWaiting { get { if (until < 0) until = Engine.time + seconds; return Engine.time < until - 0.0001f; } }
     }
     public sealed class WaitForEndOfFrame : YieldInstruction { }
     public sealed class WaitForFixedUpdate : YieldInstruction { }

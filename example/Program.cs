@@ -54,7 +54,7 @@ namespace Example
                     if (p.Value.ValueKind == JsonValueKind.Number) PlayerPrefs.SetInt(p.Name, p.Value.GetInt32());
                     else PlayerPrefs.SetString(p.Name, p.Value.GetString());
             if (s.TryGetProperty("webRoot", out JsonElement web)) Engine.WebRoot = Path.Combine(dir, web.GetString());
-            if (s.TryGetProperty("version", out JsonElement version)) Application.version = version.GetString();
+            Application.version = s.TryGetProperty("version", out JsonElement version) ? version.GetString() : "1.0.0";
             if (s.TryGetProperty("facebookToken", out JsonElement token))
                 Facebook.Unity.FB.StandInToken = token.ValueKind == JsonValueKind.String ? token.GetString() : null;
             if (s.TryGetProperty("server", out JsonElement rules)) GameServer.LoadRules(rules.GetRawText());

@@ -9,7 +9,7 @@
  *     string WebRoot;                     the web stand-in reads <WebRoot>/<host>/<path>
  *     Func<string, Type> ResolveType;     script type name -> Type (default: search loaded assemblies)
  *     bool IsGameServerHost(string host); "127.0.0.1" / "localhost"
- *     void Reset();                       destroy everything, clear PlayerPrefs, time 0, no scene, new
+ *     void Reset();                       destroy everything (no messages), clear PlayerPrefs, time 0, no scene, new
  *                                         persistentDataPath folder, clear pending clicks
  *     void LoadScene(string name);        build the scene now
  *     void Frame();                       run one frame
@@ -67,6 +67,7 @@ namespace UnityEngine
 
         public static void Reset()
         {
+            foreach (var c in components) c.destroyed = c.gameObject.destroyed = true;  // the last run's objects read as null
             roots.Clear(); components.Clear(); coroutines.Clear(); timers.Clear(); destroys.Clear();
             pendingClicks.Clear(); clicks.Clear(); contacts.Clear(); placeholdersOf.Clear();
             pendingScene = null; sceneName = ""; time = 0; frame = 0;

@@ -112,7 +112,8 @@ namespace Example
             return JsonSerializer.Deserialize(value.GetRawText(), type, new JsonSerializerOptions { IncludeFields = true });
         }
 
-        // "pointer": "down" | "drag" | "up" on the object at "path"; a drag moves the pointer to "position".
+        // "pointer": "down" | "drag" | "up" on the object at "path"; a drag moves the pointer to "position"; "up"
+        // also releases the mouse button (Input.GetMouseButtonUp in the next frame).
         static void Pointer(GameObject go, string action, JsonElement step)
         {
             if (step.TryGetProperty("position", out JsonElement p))
@@ -120,7 +121,7 @@ namespace Example
             PointerEventData data = new PointerEventData { position = Input.mousePosition, pointerCurrentRaycast = new RaycastResult { gameObject = go } };
             if (action == "down") foreach (IPointerDownHandler h in go.GetComponents<IPointerDownHandler>()) h.OnPointerDown(data);
             if (action == "drag") foreach (IDragHandler h in go.GetComponents<IDragHandler>()) h.OnDrag(data);
-            if (action == "up") foreach (IPointerUpHandler h in go.GetComponents<IPointerUpHandler>()) h.OnPointerUp(data);
+            if (action == "up") { Engine.MouseUp(); foreach (IPointerUpHandler h in go.GetComponents<IPointerUpHandler>()) h.OnPointerUp(data); }
             if (action == "click") foreach (IPointerClickHandler h in go.GetComponents<IPointerClickHandler>()) h.OnPointerClick(data);
         }
     }

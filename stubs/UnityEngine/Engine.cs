@@ -16,6 +16,7 @@
  *     void RunFor(float seconds);         frames until that much game time has passed
  *     event Action FrameStarted;          raised at the start of each frame
  *     void ClickGui(string label);        MenuBase.Button(label) is true in the next frame's OnGUI
+ *     void MouseUp();                     Input.GetMouseButtonUp(0) is true in the next frame
  *     GameObject FindPath(string path);   a live object by "Root/Child/..." path ("Name#1": the second of that name)
  *     void Print(string line);            one screen line to Console.Out
  *   }
@@ -70,7 +71,7 @@ namespace UnityEngine
             foreach (var c in components) c.destroyed = c.gameObject.destroyed = true;  // the last run's objects read as null
             roots.Clear(); components.Clear(); coroutines.Clear(); timers.Clear(); destroys.Clear();
             pendingClicks.Clear(); clicks.Clear(); contacts.Clear(); placeholdersOf.Clear();
-            pendingScene = null; sceneName = ""; time = 0; frame = 0;
+            pendingScene = null; sceneName = ""; time = 0; frame = 0; Input.upFrame = -1;
             PlayerPrefs.prefs.Clear();
             Network.player = new NetworkPlayer();
             Input.mousePosition = Vector3.zero; Random.Seed();
@@ -78,6 +79,8 @@ namespace UnityEngine
         }
 
         public static void ClickGui(string label) { pendingClicks.Add(label); }
+
+        public static void MouseUp() { Input.upFrame = frame + 1; }
 
         public static void RunFor(float seconds)
         {

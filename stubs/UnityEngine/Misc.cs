@@ -69,7 +69,8 @@ namespace UnityEngine
     public static class Input
     {
         public static Vector3 mousePosition;
-        public static bool GetMouseButtonUp(int button) { return false; }
+        internal static int upFrame = -1;
+        public static bool GetMouseButtonUp(int button) { return button == 0 && upFrame == Engine.frame; }
     }
 
     public class Camera : Behaviour

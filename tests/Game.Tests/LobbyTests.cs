@@ -40,6 +40,7 @@ namespace Game.Tests
             Assert.Contains("[web] https://api.playhub.example/bm-config?uid=42&v=2.0.0", output);
             Assert.True(output.IndexOf("[send] getEnableChanel {}") < output.IndexOf("[scene] LobbyScene"));
             Assert.Equal(new[] { 2, 1 }, LobbyManager.Instance.BomMauChanelInfos.Keys.ToArray());
+            Assert.True(LobbyManager.Instance.IsNewBuddyNotice);
         }
 
         [Fact]
@@ -83,6 +84,7 @@ namespace Game.Tests
             string output = Host.Run("lobby-preload.json");
             Assert.Contains("[text] bottomBar/ButtonParentInbox/ButtonInbox/NotificationInbox/TextNumber: 1", output);
             Assert.Contains("[text] bottomBar/ButtonFreeChip/NotificationFreeChip/TextNumber: 2", output);
+            Assert.Contains("[sprite] imageAvatar: avatarSprites1", output);
             Assert.Contains("[sprite] imageVipIcon: vipIconSprites1", output);
             Assert.Contains("[sprite] imageGameName: gameNameSprites3", output);
             Assert.Contains("[text] textTop: <size=+10>2</size>nd", output);
@@ -260,6 +262,13 @@ namespace Game.Tests
             Assert.Contains("[url] https://fanpage.example/game", output);
             Assert.Contains("[url] https://group.example/game", output);
             Assert.Contains("[scene] BuddyScene", output);
+        }
+
+        [Fact]
+        public void GameListArrowScrollsUntilReleased()
+        {
+            Host.Run("boot-to-lobby.json", json => AddSteps(json, "[{\"call\": \"LobbySceneController.OnPointerDownArrowRight\", \"path\": \"LobbySceneController\"}, {\"wait\": 0.2}, {\"pointer\": \"up\", \"path\": \"btnScrollRight\"}, {\"wait\": 1}]"));
+            Assert.Equal(0.24f, UnityEngine.Engine.FindPath("hScrollViewGameList").GetComponent<UnityEngine.UI.ScrollRect>().horizontalNormalizedPosition, 3);
         }
 
         [Fact]

@@ -194,15 +194,16 @@ namespace Example
 
         static bool IsA(Type t, string name) { return t != null && (t.Name == name || IsA(t.BaseType, name)); }
 
-        // "pointer": "down" | "drag" | "up" on the object at "path"; a drag moves the pointer to "position".
+        // "pointer": "down" | "drag" | "up" on the object at "path"; a drag moves the pointer to "position"; "up"
+        // also releases the mouse button (Input.GetMouseButtonUp in the next frame).
         static void Pointer(GameObject go, string action, JsonElement step)
         {
             if (step.TryGetProperty("position", out JsonElement p))
                 Input.mousePosition = new Vector3(p[0].GetSingle(), p[1].GetSingle(), 0);
-            PointerEventData data = new PointerEventData { position = Input.mousePosition };
+            PointerEventData data = new PointerEventData { position = Input.mousePosition, pointerCurrentRaycast = new RaycastResult { gameObject = go } };
             if (action == "down") foreach (IPointerDownHandler h in go.GetComponents<IPointerDownHandler>()) h.OnPointerDown(data);
             if (action == "drag") foreach (IDragHandler h in go.GetComponents<IDragHandler>()) h.OnDrag(data);
-            if (action == "up") foreach (IPointerUpHandler h in go.GetComponents<IPointerUpHandler>()) h.OnPointerUp(data);
+            if (action == "up") { Engine.MouseUp(); foreach (IPointerUpHandler h in go.GetComponents<IPointerUpHandler>()) h.OnPointerUp(data); }
             if (action == "click") foreach (IPointerClickHandler h in go.GetComponents<IPointerClickHandler>()) h.OnPointerClick(data);
         }
     }

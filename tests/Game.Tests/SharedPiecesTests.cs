@@ -59,8 +59,8 @@ namespace Game.Tests
             Assert.Contains("[look] panel: (0, 750, 0)\n[look] panel: (0, 0, 0)\n[look] panel: (0, 750, 0)", output);
             Assert.Contains("eventStartAnim 0 1\n[event] PopopAnimController.eventEndAnim 1 1\n"
                 + "[event] PopopAnimController.eventStartAnim 1 2\n[event] PopopAnimController.eventEndAnim 0 0", output);
-            Assert.Contains("[hide] scrollView_Emoji\n[look] bt_chat: (0, 0, 0) sprite spriteBTEnable\n[show] scrollView_Emoji\n"
-                + "[hide] scrollView_Chat\n[look] bt_chat: (0, 0, 0) sprite spriteBTDisable", output);
+            Assert.Contains("[hide] scrollView_Emoji\n[look] bt_chat: (0, 0, 0) sprite spriteBTEnable\n[sprite] bt_emoticon: spriteBTEnable\n"
+                + "[show] scrollView_Emoji\n[sprite] bt_chat: spriteBTDisable\n[hide] scrollView_Chat", output);
             Assert.Contains("[text] textTop: <size=+10>1</size>st\n[text] textTop: <size=+10>2</size>nd\n"
                 + "[text] textTop: <size=+10>3</size>rd\n[text] textTop: <size=+10>4</size>\n", output);
             Assert.Contains("[text] textChip: 5,000\n[text] textFromUser: Ann", output);
@@ -120,7 +120,7 @@ namespace Game.Tests
         public void AssetBundleSpriteMissingOrUnmappedIsNull()
         {
             string output = Host.Run("asset-sprite.json", json => Steps(json, @"[{""wait"": 5},
-                {""call"": ""CommonData.GetAssetBundleSprite"", ""path"": ""Managers"", ""args"": [""hilo_sprite_table""]},
+                {""call"": ""CommonData.GetAssetBundleSprite"", ""path"": ""Managers"", ""args"": [""missing_art""]},
                 {""call"": ""CommonData.GetAssetBundleSprite"", ""path"": ""Managers"", ""args"": [""no_such_key""]}]"));
             Assert.Contains("[return] CommonData.GetAssetBundleSprite: null\n[return] CommonData.GetAssetBundleSprite: null", output);
         }

@@ -44,6 +44,7 @@ namespace Example
         public static void Run(string scenario, string dir)
         {
             JsonElement s = JsonDocument.Parse(scenario).RootElement;
+            ResetStatics();
             Engine.Reset();
             GameServer.Reset();
             Engine.SceneTable = JsonSerializer.Deserialize<Dictionary<string, List<SceneObjectSpec>>>(
@@ -71,6 +72,18 @@ namespace Example
                 }
         }
 
+        // Each run starts the game afresh: its static fields go back to their first values.
+        static List<KeyValuePair<FieldInfo, object>> statics;
+        static void ResetStatics()
+        {
+            if (statics != null)
+                foreach (KeyValuePair<FieldInfo, object> f in statics) f.Key.SetValue(null, f.Value);
+            else
+                statics = Assembly.Load("Game").GetTypes().Where(t => !t.ContainsGenericParameters)
+                    .SelectMany(t => t.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic))
+                    .Where(f => !f.IsLiteral && !f.IsInitOnly).Select(f => new KeyValuePair<FieldInfo, object>(f, f.GetValue(null))).ToList();
+        }
+
         static void Step(JsonElement step)
         {
             if (step.TryGetProperty("wait", out JsonElement wait))
@@ -89,6 +102,8 @@ namespace Example
                 Look(look.GetString());
             else if (step.TryGetProperty("listen", out JsonElement field))
                 Listen(step, field.GetString());
+            else if (step.TryGetProperty("print", out JsonElement member))
+                Print(step, member.GetString());
         }
 
         // "connect": before the first scene, a client connects to the game-server address setting, is handed on
@@ -158,18 +173,37 @@ namespace Example
             if (type == typeof(SmartFox)) return SmartFoxConnection.Connection;
             if (type == typeof(Sfs2X.Entities.Data.ISFSObject) || type == typeof(Sfs2X.Entities.Data.SFSObject))
                 return Sfs2X.Entities.Data.SFSObject.NewFromJsonData(value.GetRawText());
+            if (type == typeof(Sfs2X.Entities.User))
+                return GameServer.MakeUser(GameServer.LastClient, value);
             return JsonSerializer.Deserialize(value.GetRawText(), type, new JsonSerializerOptions { IncludeFields = true });
         }
 
-        // "pointer": "down" | "drag" | "up" on the object at "path"; a drag moves the pointer to "position".
+        // "print": "Script.member[.member...]" of the object at "path": one line with the value.
+        static void Print(JsonElement step, string target)
+        {
+            string[] parts = target.Split('.');
+            object value = Find(step).GetComponents<Component>().First(c => IsA(c.GetType(), parts[0]));
+            foreach (string name in parts.Skip(1))
+            {
+                Type t = value.GetType();
+                PropertyInfo p = t.GetProperty(name);
+                value = p != null ? p.GetValue(value) : t.GetField(name, BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance).GetValue(value);
+            }
+            Engine.Print("[print] " + step.GetProperty("path").GetString() + " " + target + ": " + (value == null ? "null" : value));
+        }
+
+        static bool IsA(Type t, string name) { return t != null && (t.Name == name || IsA(t.BaseType, name)); }
+
+        // "pointer": "down" | "drag" | "up" on the object at "path"; a drag moves the pointer to "position"; "up"
+        // also releases the mouse button (Input.GetMouseButtonUp in the next frame).
         static void Pointer(GameObject go, string action, JsonElement step)
         {
             if (step.TryGetProperty("position", out JsonElement p))
                 Input.mousePosition = new Vector3(p[0].GetSingle(), p[1].GetSingle(), 0);
-            PointerEventData data = new PointerEventData { position = Input.mousePosition };
+            PointerEventData data = new PointerEventData { position = Input.mousePosition, pointerCurrentRaycast = new RaycastResult { gameObject = go } };
             if (action == "down") foreach (IPointerDownHandler h in go.GetComponents<IPointerDownHandler>()) h.OnPointerDown(data);
             if (action == "drag") foreach (IDragHandler h in go.GetComponents<IDragHandler>()) h.OnDrag(data);
-            if (action == "up") foreach (IPointerUpHandler h in go.GetComponents<IPointerUpHandler>()) h.OnPointerUp(data);
+            if (action == "up") { Engine.MouseUp(); foreach (IPointerUpHandler h in go.GetComponents<IPointerUpHandler>()) h.OnPointerUp(data); }
             if (action == "click") foreach (IPointerClickHandler h in go.GetComponents<IPointerClickHandler>()) h.OnPointerClick(data);
         }
     }

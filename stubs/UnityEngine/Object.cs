@@ -332,7 +332,7 @@ namespace UnityEngine
                 IEnumerator top = stack.Peek();
                 if (!top.MoveNext()) { stack.Pop(); continue; }
                 object cur = top.Current;
-                if (cur is IEnumerator nested && !(cur is CustomYieldInstruction)) { stack.Push(nested); continue; }
+                if (cur is IEnumerator nested) { stack.Push(nested); continue; }
                 wait = cur; frame = Engine.frame; since = Engine.time;
                 if (cur is Coroutine c && (c.done || c.stack.Count == 0)) continue;
                 return;

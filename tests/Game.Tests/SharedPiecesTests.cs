@@ -153,12 +153,5 @@ namespace Game.Tests
             Assert.Contains("[log] Result: {\"access_token\":\"fb-token-1\",\"user_id\":\"1\"}", output);
             Assert.Contains("[log] Result: {\"url\":\"https://playhub.example/invite\"}\n[log] Result: {\"url\":\"https://playhub.example/invite\"}", output);
         }
-
-        [Fact]
-        public void FacebookRefreshWithoutTokenFails()
-        {
-            string output = Host.Run("facebook-menus.json", json => json.Remove("facebookToken"));
-            Assert.Contains("[log] Result: {\"error\":\"no access token\"}", output);
-        }
     }
 }

@@ -182,7 +182,7 @@ namespace Example
         static void Print(JsonElement step, string target)
         {
             string[] parts = target.Split('.');
-            object value = Find(step).GetComponents<Component>().First(c => IsA(c.GetType(), parts[0]));
+            object value = Find(step).GetComponent(Engine.ResolveType(parts[0]));
             foreach (string name in parts.Skip(1))
             {
                 Type t = value.GetType();
@@ -191,8 +191,6 @@ namespace Example
             }
             Engine.Print("[print] " + step.GetProperty("path").GetString() + " " + target + ": " + (value == null ? "null" : value));
         }
-
-        static bool IsA(Type t, string name) { return t != null && (t.Name == name || IsA(t.BaseType, name)); }
 
         // "pointer": "down" | "drag" | "up" on the object at "path"; a drag moves the pointer to "position"; "up"
         // also releases the mouse button (Input.GetMouseButtonUp in the next frame).

@@ -1,7 +1,7 @@
 /*
  * The free chip panel. open shows it and asks for the free-chip and daily-login info; the free
- * chip info reply shows the chips on offer (data.money). The receive button and the gift code
- * input ask for chips; their replies show the chips received or the server's error text.
+ * chip info reply shows the chips on offer (data.money); the free-chip and gift-code replies show
+ * the chips received or the server's error text.
  */
 using Sfs2X.Core;
 using Sfs2X.Entities.Data;
@@ -13,7 +13,6 @@ public class FreeChipMain : MonoBehaviour
 {
     public Text textFreeChip;
     public Text textMessage;
-    public InputField inputGiftCode;
 
     public void open()
     {
@@ -51,23 +50,6 @@ public class FreeChipMain : MonoBehaviour
             {
                 textMessage.text = LanguageHelper.GetErrText(errorCode, dataObject.GetUtfString(ConstantData.EXT_ERROR_MSG));
             }
-        }
-    }
-
-    public void OnReceiveFreeChipClicked()
-    {
-        SendRequest(ConstantData.CMD_RECEIVE_FREE_CHIP, CommonUtils.SFSDataParam());
-    }
-
-    // an empty code sends nothing
-    public void OnGiftCodeClicked()
-    {
-        string code = inputGiftCode.text.Trim();
-        if (!string.IsNullOrEmpty(code))
-        {
-            ISFSObject data = CommonUtils.SFSDataParam();
-            data.PutUtfString("code", code);
-            SendRequest(ConstantData.CMD_RECEIVE_GIFT_CODE, data);
         }
     }
 

@@ -12,8 +12,7 @@
  *     Func<string, Type> ResolveType;     script type name -> Type (default: search loaded assemblies)
  *     bool IsGameServerHost(string host); "127.0.0.1" / "localhost"
  *     void Reset();                       destroy everything, clear PlayerPrefs, time 0, no scene, new
- *                                         persistentDataPath folder, clear pending clicks, no
- *                                         Facebook token
+ *                                         persistentDataPath folder, clear pending clicks
  *     void LoadScene(string name);        build the scene now
  *     void Frame();                       run one frame
  *     void RunFor(float seconds);         frames until that much game time has passed
@@ -87,7 +86,6 @@ namespace UnityEngine
             Network.player = new NetworkPlayer();
             Input.mousePosition = Vector3.zero; Random.Seed();
             Application.persistentDataPath = Application.NewDataPath();
-            Facebook.Unity.AccessToken.CurrentAccessToken = null;
         }
 
         public static void ClickGui(string label) { pendingClicks.Add(label); }

@@ -44,7 +44,6 @@ namespace Example
         public static void Run(string scenario, string dir)
         {
             JsonElement s = JsonDocument.Parse(scenario).RootElement;
-            ResetStatics();
             Engine.Reset();
             GameServer.Reset();
             Engine.SceneTable = JsonSerializer.Deserialize<Dictionary<string, List<SceneObjectSpec>>>(
@@ -59,9 +58,7 @@ namespace Example
             Facebook.Unity.FB.StandInToken = s.TryGetProperty("facebookToken", out JsonElement token)
                 && token.ValueKind == JsonValueKind.String ? token.GetString() : null;
             Facebook.Unity.FB.StandInAppLink = s.TryGetProperty("facebookAppLink", out JsonElement link) ? link.GetString() : null;
-            Facebook.Unity.FB.LogOut();
             if (s.TryGetProperty("server", out JsonElement rules)) GameServer.LoadRules(rules.GetRawText());
-            if (s.TryGetProperty("connect", out JsonElement user)) Connect(user.GetString());
             Engine.LoadScene(s.GetProperty("scene").GetString());
             Engine.Frame();
             if (s.TryGetProperty("steps", out JsonElement steps))
@@ -70,18 +67,6 @@ namespace Example
                     Step(step);
                     Engine.Frame();
                 }
-        }
-
-        // Each run starts the game afresh: its static fields go back to their first values.
-        static List<KeyValuePair<FieldInfo, object>> statics;
-        static void ResetStatics()
-        {
-            if (statics != null)
-                foreach (KeyValuePair<FieldInfo, object> f in statics) f.Key.SetValue(null, f.Value);
-            else
-                statics = Assembly.Load("Game").GetTypes().Where(t => !t.ContainsGenericParameters)
-                    .SelectMany(t => t.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic))
-                    .Where(f => !f.IsLiteral && !f.IsInitOnly).Select(f => new KeyValuePair<FieldInfo, object>(f, f.GetValue(null))).ToList();
         }
 
         static void Step(JsonElement step)
@@ -104,19 +89,6 @@ namespace Example
                 Listen(step, field.GetString());
             else if (step.TryGetProperty("print", out JsonElement member))
                 Print(step, member.GetString());
-        }
-
-        // "connect": before the first scene, a client connects to the game-server address setting, is handed on
-        // as LoginManager hands it, and logs in with that name; the "login" rule answers (login, room join).
-        static void Connect(string userName)
-        {
-            SmartFox sfs = new SmartFox();
-            sfs.Connect(new Sfs2X.Util.ConfigData { Host = LoginConfig.getKeyHash(), Port = 9933, Zone = ConstantData.ZONE_ID });
-            sfs.ProcessEvents();
-            SmartFoxConnection.Connection = sfs;
-            ServerConnection.Instance.sfs = sfs;
-            sfs.Send(new Sfs2X.Requests.LoginRequest(userName, string.Empty, ConstantData.ZONE_ID, new Sfs2X.Entities.Data.SFSObject()));
-            sfs.ProcessEvents();
         }
 
         static GameObject Find(JsonElement step)

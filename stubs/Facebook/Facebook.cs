@@ -69,7 +69,6 @@ namespace Facebook.Unity
             AccessToken.CurrentAccessToken = StandInToken == null ? null : new AccessToken { TokenString = StandInToken, UserId = "1" };
             if (callback != null) callback(new Result { AccessToken = AccessToken.CurrentAccessToken, Cancelled = StandInToken == null });
         }
-        public static void LogOut() { AccessToken.CurrentAccessToken = null; }
         public static void GetAppLink(FacebookDelegate<IAppLinkResult> callback) { callback(new Result { Url = StandInAppLink ?? "" }); }
 
         public static class Mobile

@@ -9,7 +9,7 @@
  *     int PlaceholderCount = 52;          entries of a placeholder list/array field (a deck of cards)
  *     Dictionary<string, List<SceneObjectSpec>> SceneTable;   scene name -> root objects
  *     string WebRoot;                     the web stand-in reads <WebRoot>/<host>/<path>
- *     Func<string, Type> ResolveType;     script type name -> Type (default: search loaded assemblies)
+ *     Func<string, Type> ResolveType;     script type name -> Type (default: search the assemblies loaded beside the stand-in)
  *     bool IsGameServerHost(string host); "127.0.0.1" / "localhost"
  *     void Reset();                       destroy everything, clear PlayerPrefs, time 0, no scene, new
  *                                         persistentDataPath folder, clear pending clicks
@@ -232,7 +232,7 @@ namespace UnityEngine
         {
             Type t;
             if (typeCache.TryGetValue(name, out t)) return t;
-            t = AppDomain.CurrentDomain.GetAssemblies().SelectMany(a => { try { return a.GetTypes(); } catch (ReflectionTypeLoadException e) { return e.Types.Where(x => x != null).ToArray(); } })
+            t = System.Runtime.Loader.AssemblyLoadContext.GetLoadContext(typeof(Engine).Assembly).Assemblies.SelectMany(a => { try { return a.GetTypes(); } catch (ReflectionTypeLoadException e) { return e.Types.Where(x => x != null).ToArray(); } })
                 .Where(x => x.FullName == name || x.Name == name).OrderBy(x => x.FullName == name ? 0 : 1)
                 .ThenBy(x => typeof(Component).IsAssignableFrom(x) ? 0 : 1).FirstOrDefault();
             return typeCache[name] = t;

@@ -1,6 +1,7 @@
 /*
  * Preload, lobby and connection (J9-J19): the lobby scenarios of example/ and their branches.
  */
+using System.Collections.Generic;
 using System.Linq;
 using System.Text.Json.Nodes;
 using Xunit;
@@ -39,8 +40,8 @@ namespace Game.Tests
             Assert.DoesNotContain("[send] getTopVip", output);
             Assert.Contains("[web] https://api.playhub.example/bm-config?uid=42&v=2.0.0", output);
             Assert.True(output.IndexOf("[send] getEnableChanel {}") < output.IndexOf("[scene] LobbyScene"));
-            Assert.Equal(new[] { 2, 1 }, LobbyManager.Instance.BomMauChanelInfos.Keys.ToArray());
-            Assert.True(LobbyManager.Instance.IsNewBuddyNotice);
+            Assert.Equal(new[] { 2, 1 }, Enumerable.ToArray((IEnumerable<int>)Host.Static("LobbyManager", "Instance").BomMauChanelInfos.Keys));
+            Assert.True(Host.Static("LobbyManager", "Instance").IsNewBuddyNotice);
         }
 
         [Fact]
@@ -61,7 +62,7 @@ namespace Game.Tests
             string output = Host.Run("lobby-preload.json", json => json["server"]["getEnableChanel"] = Ext("getEnableChanel", "{\"err_code\": 3}"));
             Assert.Contains("[scene] LobbyScene", output);
             Assert.Contains("[hide] bottomBar\n", output.Replace("\r", ""));
-            Assert.Empty(LobbyManager.Instance.BomMauChanelInfos);
+            Assert.Empty(Host.Static("LobbyManager", "Instance").BomMauChanelInfos);
         }
 
         [Fact]
@@ -91,7 +92,7 @@ namespace Game.Tests
             Assert.Contains("[text] textMoney: 5.4M", output);
             Assert.Contains("[text] textName: Second Place", output);
             Assert.Contains("[hide] bottomBarNoShop", output);
-            Assert.True(LobbyManager.Instance.HasSound);
+            Assert.True(Host.Static("LobbyManager", "Instance").HasSound);
         }
 
         [Fact]
@@ -104,7 +105,7 @@ namespace Game.Tests
             });
             Assert.Contains("[hide] bottomBar\n", output.Replace("\r", ""));
             Assert.Contains("[hide] btn_Fanpage", output);
-            Assert.False(LobbyManager.Instance.HasSound);
+            Assert.False(Host.Static("LobbyManager", "Instance").HasSound);
         }
 
         // J11
@@ -197,7 +198,7 @@ namespace Game.Tests
             Assert.Contains("[sprite] imageAvatar: avatarSprites5", output);
             Assert.Contains("[send] changeName {\"name\":\"Lucky Eight\"}", output);
             Assert.Contains("[text] textPlayerName: Lucky Eight", output);
-            Assert.Equal("Lucky Eight", LobbyManager.Instance.UserProfile.fullName);
+            Assert.Equal("Lucky Eight", Host.Static("LobbyManager", "Instance").UserProfile.fullName);
         }
 
         [Fact]
@@ -247,7 +248,7 @@ namespace Game.Tests
             Assert.Contains("[sprite] bnImgBtn", output);
             Assert.Contains("[url] https://event.example/weekend?uid=42", output);
             Assert.EndsWith("[show] panelBanner\n[hide] panelBanner\n", output.Replace("\r", ""));
-            Assert.Equal(0, UnityEngine.PlayerPrefs.GetInt("SELRILIA.NeedRequestBn"));
+            Assert.Equal(0, Host.Pref("SELRILIA.NeedRequestBn", "GetInt"));
         }
 
         // J16
@@ -267,8 +268,9 @@ namespace Game.Tests
         [Fact]
         public void GameListArrowScrollsUntilReleased()
         {
-            Host.Run("boot-to-lobby.json", json => AddSteps(json, "[{\"call\": \"LobbySceneController.OnPointerDownArrowRight\", \"path\": \"LobbySceneController\"}, {\"wait\": 0.2}, {\"pointer\": \"up\", \"path\": \"btnScrollRight\"}, {\"wait\": 1}]"));
-            Assert.Equal(0.24f, UnityEngine.Engine.FindPath("hScrollViewGameList").GetComponent<UnityEngine.UI.ScrollRect>().horizontalNormalizedPosition, 3);
+            string output = Host.Run("boot-to-lobby.json", json => AddSteps(json, "[{\"call\": \"LobbySceneController.OnPointerDownArrowRight\", \"path\": \"LobbySceneController\"}, {\"wait\": 0.2}, {\"pointer\": \"up\", \"path\": \"btnScrollRight\"}, {\"wait\": 1}, "
+                + "{\"print\": \"ScrollRect.horizontalNormalizedPosition\", \"path\": \"hScrollViewGameList\"}]"));
+            Assert.Contains("[print] hScrollViewGameList ScrollRect.horizontalNormalizedPosition: 0.2399", output);
         }
 
         [Fact]
@@ -297,10 +299,10 @@ namespace Game.Tests
         public void ProfileAndBuddyHistoryKeepTheUpdatesWhileConnected()
         {
             Host.Run("lobby-connection.json", json => json["steps"].AsArray().RemoveAt(json["steps"].AsArray().Count - 2));
-            Assert.True(LobbyManager.Instance.IsNewBuddyNotice);
-            Assert.Equal(150000, LobbyManager.Instance.UserProfile.money);
-            Assert.Equal(3, LobbyManager.Instance.UserProfile.vip);
-            BuddyMessage history = ServerConnection.Instance.BuddiesMessage[77];
+            Assert.True(Host.Static("LobbyManager", "Instance").IsNewBuddyNotice);
+            Assert.Equal(150000, Host.Static("LobbyManager", "Instance").UserProfile.money);
+            Assert.Equal(3, Host.Static("LobbyManager", "Instance").UserProfile.vip);
+            dynamic history = Host.Static("ServerConnection", "Instance").BuddiesMessage[77];
             Assert.True(history.hasNewMessage);
             Assert.Equal("Hi there", history.Messages[0].message);
         }
@@ -325,7 +327,7 @@ namespace Game.Tests
                 "[{\"call\": \"ServerConnection.OnLogout\", \"path\": \"ServerConnection\", \"args\": [null]}, {\"wait\": 0.1}]"));
             Assert.Contains("[web] https://passport.contoso.example/logout/?session=s-42", output);
             Assert.Contains("[scene] LoginScene", output.Substring(output.IndexOf("[scene] LobbyScene")));
-            Assert.Equal("", UnityEngine.PlayerPrefs.GetString("TVP.LoginSession"));
+            Assert.Equal("", Host.Pref("TVP.LoginSession"));
         }
 
         // J18

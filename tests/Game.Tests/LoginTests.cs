@@ -4,7 +4,6 @@
  */
 using System.IO;
 using System.Text.Json.Nodes;
-using UnityEngine;
 using Xunit;
 
 namespace Game.Tests
@@ -27,10 +26,10 @@ namespace Game.Tests
             string output = Host.Run("login-email.json", json => json["steps"] = new JsonArray(new JsonObject { ["wait"] = 3 }));
             Assert.Contains("[web] http://loc.sdk.playhub.example/getloc?ip=127.0.0.1", output);
             Assert.Contains("[web] https://cdn.contoso.example/assetbundle/lang_en", output);
-            Assert.Equal("en", PlayerPrefs.GetString("SELRILIA.systemLanguage"));
-            Assert.Equal("gen-0001", PlayerPrefs.GetString("SELRILIA.GENERATEDID"));
-            Assert.Equal("74583x657x8930x903536", PlayerPrefs.GetString("TVP.KeyHash"));
-            Assert.True(File.Exists(Path.Combine(Application.persistentDataPath, "en", "logo.png")));
+            Assert.Equal("en", Host.Pref("SELRILIA.systemLanguage"));
+            Assert.Equal("gen-0001", Host.Pref("SELRILIA.GENERATEDID"));
+            Assert.Equal("74583x657x8930x903536", Host.Pref("TVP.KeyHash"));
+            Assert.True(File.Exists(Path.Combine((string)Host.Static("Application", "persistentDataPath"), "en", "logo.png")));
             Assert.Contains("[scene] LoginScene", output);
         }
 
@@ -83,8 +82,8 @@ namespace Game.Tests
             Assert.Contains("[web] http://www.google.com", output);
             Assert.Contains("[send] login {\"userName\":\"player42\",\"password\":\"\",\"zoneName\":\"ProjectG\",\"params\":{\"session\":\"s-42\"", output);
             Assert.Contains("[scene] PreloadScene", output);
-            Assert.Equal(3, SmartFoxConnection.RoleId);
-            Assert.True(ServerConnection.Instance.IsLastJoinedRoom);
+            Assert.Equal(3, Host.Static("SmartFoxConnection", "RoleId"));
+            Assert.True(Host.Static("ServerConnection", "Instance").IsLastJoinedRoom);
         }
 
         [Fact]
@@ -115,10 +114,10 @@ namespace Game.Tests
             Assert.Contains("[web] https://passport.contoso.example/login-now/?device_id=&timecurrent=", output);
             Assert.Contains("&playnow_id=gen-0001", output);
             Assert.Contains("[send] login {\"userName\":\"player42\"", output);
-            Assert.Equal("s-42", PlayerPrefs.GetString("TVP.LoginSession"));
-            Assert.Equal("player42", PlayerPrefs.GetString("TVP.LoginName"));
-            Assert.Equal("dev-1", PlayerPrefs.GetString("TVP.DeviceId"));
-            Assert.Equal("42", PlayerPrefs.GetString("TVP.UserId"));
+            Assert.Equal("s-42", Host.Pref("TVP.LoginSession"));
+            Assert.Equal("player42", Host.Pref("TVP.LoginName"));
+            Assert.Equal("dev-1", Host.Pref("TVP.DeviceId"));
+            Assert.Equal("42", Host.Pref("TVP.UserId"));
         }
 
         [Fact]
@@ -129,7 +128,7 @@ namespace Game.Tests
             Assert.Contains("[web] https://passport.contoso.example/login-sdk/?appid=YOUR_APP_ID&email=ann%40mail.example&pass=", output);
             Assert.Contains("[send] login {\"userName\":\"mail43\",\"password\":\"\",\"zoneName\":\"ProjectG\",\"params\":{\"session\":\"s-43\"", output);
             Assert.Contains("[scene] PreloadScene", output);
-            Assert.Equal("s-43", PlayerPrefs.GetString("TVP.LoginSession"));
+            Assert.Equal("s-43", Host.Pref("TVP.LoginSession"));
         }
 
         [Fact]
@@ -173,8 +172,8 @@ namespace Game.Tests
             Assert.Contains("[hide] _baseForm\n[show] _registerForm", output.Replace("\r", ""));
             Assert.Contains("[web] https://passport.contoso.example/register/?email=bob%40mail.example&password=secret2&device_id=&sig=", output);
             Assert.Contains("[text] textTitle: Register\n[text] textMessage: Your account have been successfully registered!\n[show] _baseForm\n[hide] _registerForm", output.Replace("\r", ""));
-            Assert.Equal("", PlayerPrefs.GetString("TVP.KeyHash"));
-            Assert.Equal("", PlayerPrefs.GetString("SELRILIA.systemLanguage"));
+            Assert.Equal("", Host.Pref("TVP.KeyHash"));
+            Assert.Equal("", Host.Pref("SELRILIA.systemLanguage"));
         }
 
         [Fact]
@@ -190,8 +189,8 @@ namespace Game.Tests
             string output = Host.Run("login-auto.json", json => json["server"]["login"][0]["params"]["data"]["err_code"] = 5);
             Assert.Contains("[hide] _loginEmailForm\n[hide] _registerForm", output.Replace("\r", ""));
             Assert.DoesNotContain("[scene] PreloadScene", output);
-            Assert.Equal("", PlayerPrefs.GetString("TVP.LoginSession"));
-            Assert.Equal("", PlayerPrefs.GetString("TVP.LoginName"));
+            Assert.Equal("", Host.Pref("TVP.LoginSession"));
+            Assert.Equal("", Host.Pref("TVP.LoginName"));
         }
 
         [Fact]
@@ -200,7 +199,7 @@ namespace Game.Tests
             string output = Host.Run("login-auto.json", json => json["server"]["login"] = JsonNode.Parse("[{\"type\": \"loginError\", \"params\": {\"errorMessage\": \"bad session\"}}]"));
             Assert.Contains("[hide] _loginEmailForm\n[hide] _registerForm", output.Replace("\r", ""));
             Assert.DoesNotContain("[scene] PreloadScene", output);
-            Assert.Equal("", PlayerPrefs.GetString("TVP.LoginSession"));
+            Assert.Equal("", Host.Pref("TVP.LoginSession"));
         }
     }
 }

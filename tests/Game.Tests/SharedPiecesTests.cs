@@ -10,7 +10,7 @@ namespace Game.Tests
 {
     public class SharedPiecesTests
     {
-        static JsonNode Room(JsonObject json) { return json["server"]["login"][1]["params"]["room"]; }
+        static JsonNode Room(JsonObject json) { return json["server"]["autoJoinLastRoom"][0]["params"]["room"]; }
 
         static void Steps(JsonObject json, string steps) { json["steps"] = JsonNode.Parse(steps); }
 
@@ -101,12 +101,13 @@ namespace Game.Tests
         {
             string output = Host.Run("pieces.json", json => Steps(json, @"[
                 {""call"": ""MailScript.SetData"", ""path"": ""Mail"", ""args"": [[{""safeId"": 8, ""fromUser"": ""Bob"", ""note"": ""Hi"", ""time"": ""11:00"", ""money"": 0}]]},
-                {""pointer"": ""click"", ""path"": ""transformListMail/mailItemPrefab(Clone)""}]"));
+                {""pointer"": ""click"", ""path"": ""transformListMail/mailItemPrefab(Clone)""},
+                {""print"": ""Button.interactable"", ""path"": ""buttonReceive""}]"));
             Assert.Contains("[hide] imageChip", output);
             Assert.Contains("[text] textDetailFromUser: Bob", output);
             Assert.DoesNotContain("textChip", output);
             Assert.DoesNotContain("textDetailChip", output);
-            Assert.False(Engine.FindPath("buttonReceive").GetComponent<UnityEngine.UI.Button>().interactable);
+            Assert.Contains("[print] buttonReceive Button.interactable: False", output);
         }
 
         [Fact]

@@ -3,7 +3,8 @@
  * Its own API for the host (not Unity's):
  *   class SceneObjectSpec { string name; string tag; string[] scripts; List<SceneObjectSpec> children;
  *                           float[] position;     its local position (x, y[, z])
- *                           bool inactive; }      built inactive (a panel that starts hidden)
+ *                           bool inactive;        built inactive (a panel that starts hidden)
+ *                           Dictionary<string, JsonElement> values; }  "Script.field" -> its value, set before Awake
  *   static class Engine {
  *     float FixedDeltaTime = 0.02f;       game time of one frame (Time.deltaTime)
  *     int PlaceholderCount = 52;          entries of a placeholder list/array field (a deck of cards)
@@ -30,6 +31,7 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
+using System.Text.Json;
 
 namespace UnityEngine
 {
@@ -41,6 +43,7 @@ namespace UnityEngine
         public List<SceneObjectSpec> children;
         public float[] position;
         public bool inactive;
+        public Dictionary<string, JsonElement> values;
     }
 
     public static class Engine
@@ -195,6 +198,14 @@ namespace UnityEngine
                     if (t == null) { building = null; throw new Exception("unknown script " + script); }
                     m.Key.Add(t, true);
                 }
+            foreach (var m in made)
+                foreach (var v in m.Value.values ?? new Dictionary<string, JsonElement>())
+                {
+                    string[] p = v.Key.Split('.');
+                    Component c = m.Key.GetComponent(ResolveType(p[0]));
+                    FieldInfo f = c.GetType().GetField(p[1]);
+                    f.SetValue(c, JsonSerializer.Deserialize(v.Value.GetRawText(), f.FieldType, new JsonSerializerOptions { IncludeFields = true }));
+                }
             var woken = building;
             building = null;
             foreach (var c in woken) if (c) c.gameObject.Wake(c);
@@ -322,7 +333,9 @@ namespace UnityEngine
             if (ft == typeof(string)) return "";
             if (ft.IsArray) return Array.CreateInstance(ft.GetElementType(), 0);
             if (ft.IsGenericType && ft.GetGenericTypeDefinition() == typeof(List<>)) return Activator.CreateInstance(ft);
-            if (ft.IsClass && !ft.IsAbstract && (ft.IsDefined(typeof(SerializableAttribute), false) || typeof(Events.UnityEventBase).IsAssignableFrom(ft) || ft == typeof(AnimationCurve))
+            // a curve the scene data does not write is flat at 1: the motion it scales runs as written
+            if (ft == typeof(AnimationCurve)) return new AnimationCurve { keys = new[] { new Keyframe { value = 1f } } };
+            if (ft.IsClass && !ft.IsAbstract && (ft.IsDefined(typeof(SerializableAttribute), false) || typeof(Events.UnityEventBase).IsAssignableFrom(ft))
                 && ft.GetConstructor(Type.EmptyTypes) != null) return Activator.CreateInstance(ft);
             return null;
         }

@@ -41,7 +41,7 @@ namespace Game.Tests
             Assert.Contains("[text] txtName: Ann Lee\n[text] txtMoney: 3,000", output);
             Assert.Contains("[text] textNumber: 1,500", output);
             Assert.Contains("[text] txtName: Bo Win", output);
-            Assert.Contains("[look] player_other_9: (0, -0.5, 0)\n[look] player_other_9: gone", output);
+            Assert.Contains("[look] player_other_9: (-2.4, 2.7, 0)\n[look] player_other_9: gone", output);
         }
 
         [Fact]
@@ -98,11 +98,17 @@ namespace Game.Tests
         {
             string output = Run("clearGame", "", json =>
             {
+                Room(json)["users"][1]["playerId"] = 3;
+                JsonArray steps = json["steps"].AsArray();
+                steps.Insert(steps.ToList().FindIndex(s => s.ToJsonString().Contains("winPrefabs")) + 1, JsonNode.Parse("{\"look\": \"trashChip/chipPrefab(Clone)\"}"));
+                steps.Insert(steps.ToList().FindIndex(s => s.ToJsonString().Contains("winPrefabs")) + 1, JsonNode.Parse("{\"wait\": 1}"));
                 JsonNode showdown = json["steps"].AsArray().First(s => s.ToJsonString().Contains("resultAllShowdown"))["push"];
-                showdown[0]["params"]["user"] = JsonNode.Parse("{\"id\": 8, \"playerId\": 2, \"variables\": {\"playerInfo\": {\"isPlaying\": true, \"moneyIngame\": 3090}}}");
-                showdown[1]["params"]["params"]["data"]["winnerPlayerId"] = 2;
+                showdown[0]["params"]["user"] = JsonNode.Parse("{\"id\": 8, \"playerId\": 3, \"variables\": {\"playerInfo\": {\"isPlaying\": true, \"moneyIngame\": 3090}}}");
+                showdown[1]["params"]["params"]["data"]["winnerPlayerId"] = 3;
+                showdown[1]["params"]["params"]["data"]["endGameArrInfo"][1]["playerId"] = 3;
             });
-            Assert.Contains("[look] winPrefabs(Clone): (-5, 2, 0)", output);
+            Assert.Contains("[look] winPrefabs(Clone): (2.4, 4.2, 0)", output);
+            Assert.Contains("[look] trashChip/chipPrefab(Clone): (1, 0.4, 0)", output);
             Assert.Contains("[text] txtMoney: 3,090", output);
             Assert.DoesNotContain("txtMoney: 5,090", output);
         }

@@ -39,7 +39,8 @@ namespace Game.Tests
             Assert.Contains("[web] https://api.playhub.example/top-vip", output);
             Assert.DoesNotContain("[send] getTopVip", output);
             Assert.Contains("[web] https://api.playhub.example/bm-config?uid=42&v=2.0.0", output);
-            Assert.True(output.IndexOf("[send] getEnableChanel {}") < output.IndexOf("[scene] LobbyScene"));
+            Assert.Contains("[print] Preload/loadingBar Slider.value: 40", output);
+            Assert.Matches(@"\[send\] getEnableChanel \{\}[\s\S]*\[scene\] LobbyScene", output);
             Assert.Equal(new[] { 2, 1 }, Enumerable.ToArray((IEnumerable<int>)Host.Static("LobbyManager", "Instance").BomMauChanelInfos.Keys));
             Assert.True(Host.Static("LobbyManager", "Instance").IsNewBuddyNotice);
         }

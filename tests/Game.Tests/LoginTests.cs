@@ -23,7 +23,9 @@ namespace Game.Tests
         [Fact]
         public void BootSavesLanguageDeviceIdSpritesAndServerAddress()
         {
-            string output = Host.Run("login-email.json", json => json["steps"] = new JsonArray(new JsonObject { ["wait"] = 3 }));
+            string output = Host.Run("login-email.json", json => json["steps"] = JsonNode.Parse(
+                "[{\"wait\": 0.1}, {\"print\": \"Slider.value\", \"path\": \"ResourceManager/sliderLoading\"}, {\"wait\": 3}]"));
+            Assert.Contains("[print] ResourceManager/sliderLoading Slider.value: 9.09", output);
             Assert.Contains("[web] http://loc.sdk.playhub.example/getloc?ip=127.0.0.1", output);
             Assert.Contains("[web] https://cdn.contoso.example/assetbundle/lang_en", output);
             Assert.Equal("en", Host.Pref("SELRILIA.systemLanguage"));

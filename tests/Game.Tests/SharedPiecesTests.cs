@@ -23,6 +23,7 @@ namespace Game.Tests
             Assert.Contains("[text] tx_noti: Xin đợi người khác vào chơi!", output);
             Assert.Contains("[text] User/Info/tx_user_name: Me\n[text] User/Info/tx_user_money: $ 5000\n[web] http://cdn.playhub.example/avatar/me.png", output);
             Assert.Contains("[text] txtName: Bob\n[text] txtMoney: 800\n[text] txtName: Ann\n[text] txtMoney: 2,500", output);
+            Assert.Contains("[look] playerPrefab(Clone): (4, 0, 0)\n[look] playerPrefab(Clone)#1: (0, 3, 0)", output);
             Assert.Contains("[send] ready {}", output);
             Assert.Contains("[log] gamestart!", output);
             Assert.Contains("[text] tx_noti: \n[text] txtName: Cat", output);

@@ -21,11 +21,6 @@ public class FreeChipMain : MonoBehaviour
         SendRequest(ConstantData.CMD_DAILY_LOGIN_INFO, CommonUtils.SFSDataParam());
     }
 
-    public void close()
-    {
-        gameObject.SetActive(false);
-    }
-
     public void onExtensionResponse(BaseEvent evt)
     {
         string cmd = (string)evt.Params["cmd"];

@@ -21,8 +21,6 @@ namespace UnityEngine
     public static class Debug
     {
         public static void Log(object message) { Engine.Print("[log] " + message); }
-        public static void LogWarning(object message) { Engine.Print("[log] " + message); }
-        public static void LogError(object message) { Engine.Print("[error] " + message); }
     }
 
     public static class PlayerPrefs
@@ -34,10 +32,7 @@ namespace UnityEngine
         public static int GetInt(string key) { return GetInt(key, 0); }
         public static int GetInt(string key, int defaultValue) { object v; return prefs.TryGetValue(key, out v) && v is int i ? i : defaultValue; }
         public static void SetInt(string key, int value) { prefs[key] = value; }
-        public static bool HasKey(string key) { return prefs.ContainsKey(key); }
-        public static void DeleteKey(string key) { prefs.Remove(key); }
         public static void DeleteAll() { prefs.Clear(); }
-        public static void Save() { }
     }
 
     public static class Application

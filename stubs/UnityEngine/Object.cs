@@ -148,7 +148,6 @@ namespace UnityEngine
         public GameObject gameObject { get { return this; } }
         public bool activeSelf { get { return activeSelf_; } internal set { activeSelf_ = value; } }
         public bool activeInHierarchy { get { return activeSelf_ && (_transform.parentT == null || _transform.parentT.gameObject.activeInHierarchy); } }
-        public bool CompareTag(string t) { return tag == t; }
 
         public void SetActive(bool value)
         {
@@ -207,7 +206,6 @@ namespace UnityEngine
             return c;
         }
         public T GetComponentInChildren<T>() { return _transform.GetComponentInChildren<T>(); }
-        public T[] GetComponentsInChildren<T>(bool includeInactive = false) { return _transform.GetComponentsInChildren<T>(includeInactive); }
         public T GetComponentInParent<T>() { return _transform.GetComponentInParent<T>(); }
         public T[] GetComponents<T>() { return comps.OfType<T>().ToArray(); }
 
@@ -239,11 +237,9 @@ namespace UnityEngine
         public Transform transform { get { return gameObject.transform; } }
         public override string name { get { return gameObject.name; } set { gameObject.name = value; } }
         public string tag { get { return gameObject.tag; } set { gameObject.tag = value; } }
-        public bool CompareTag(string t) { return gameObject.tag == t; }
         public T GetComponent<T>() { return gameObject.GetComponent<T>(); }
         public Component GetComponent(Type t) { return gameObject.GetComponent(t); }
         public T GetComponentInChildren<T>() { return transform.GetComponentInChildren<T>(); }
-        public T[] GetComponentsInChildren<T>(bool includeInactive = false) { return transform.GetComponentsInChildren<T>(includeInactive); }
         public T GetComponentInParent<T>() { return transform.GetComponentInParent<T>(); }
         public T[] GetComponents<T>() { return gameObject.GetComponents<T>(); }
     }
@@ -297,8 +293,6 @@ namespace UnityEngine
         {
             Engine.timers.Add(new InvokeTimer { owner = this, method = methodName, due = Engine.time + time, repeat = repeatRate });
         }
-        public void CancelInvoke() { Engine.timers.RemoveAll(t => t.owner == this); }
-        public void CancelInvoke(string methodName) { Engine.timers.RemoveAll(t => t.owner == this && t.method == methodName); }
     }
 
     public class YieldInstruction { }
@@ -369,11 +363,7 @@ namespace UnityEngine
         public WaitUntil(Func<bool> predicate) { this.predicate = predicate; }
         public override bool keepWaiting { get { return !predicate(); } }
     }
-    public class AsyncOperation : YieldInstruction
-    {
-        public bool isDone { get { return true; } }
-        public float progress { get { return 1f; } }
-    }
+    public class AsyncOperation : YieldInstruction { }
 
     [AttributeUsage(AttributeTargets.Field)]
     public sealed class SerializeField : Attribute { }
@@ -455,7 +445,6 @@ namespace UnityEngine
             return go.transform;
         }
 
-        public int GetSiblingIndex() { return parentT == null ? Engine.roots.IndexOf(gameObject) : parentT.children.IndexOf(this); }
         public void SetSiblingIndex(int index)
         {
             var list = parentT == null ? null : parentT.children;
@@ -466,7 +455,6 @@ namespace UnityEngine
         public void SetAsLastSibling() { SetSiblingIndex(int.MaxValue); }
 
         public new T GetComponentInChildren<T>() { return Collect<T>(false).FirstOrDefault(); }
-        public new T[] GetComponentsInChildren<T>(bool includeInactive) { return Collect<T>(includeInactive).ToArray(); }
         IEnumerable<T> Collect<T>(bool inactive)
         {
             if (!inactive && !gameObject.activeSelf) yield break;
@@ -489,7 +477,6 @@ namespace UnityEngine
 
     public class RectTransform : Transform
     {
-        public Vector2 anchoredPosition { get { return localPosition; } set { localPosition = new Vector3(value.x, value.y, localPosition.z); } }
         public Vector2 sizeDelta = new Vector2(100, 100);
         public Rect rect { get { return new Rect(-sizeDelta.x / 2, -sizeDelta.y / 2, sizeDelta.x, sizeDelta.y); } }
     }

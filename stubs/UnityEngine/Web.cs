@@ -44,7 +44,6 @@ namespace UnityEngine
             error = err;
         }
         public override bool keepWaiting { get { return false; } }
-        public bool isDone { get { return true; } }
         public string text { get { return Encoding.UTF8.GetString(bytes); } }
         public Texture2D texture
         {
@@ -86,12 +85,9 @@ namespace UnityEngine.Networking
         public string text { get { return Encoding.UTF8.GetString(bytes); } }
     }
 
-    public class UnityWebRequestAsyncOperation : AsyncOperation
-    {
-        public UnityWebRequest webRequest { get; internal set; }
-    }
+    public class UnityWebRequestAsyncOperation : AsyncOperation { }
 
-    public class UnityWebRequest : IDisposable
+    public class UnityWebRequest
     {
         public string url { get; set; }
         public DownloadHandler downloadHandler { get; set; } = new DownloadHandler();
@@ -109,8 +105,7 @@ namespace UnityEngine.Networking
             long code; string err;
             downloadHandler.bytes = WebFiles.Read(url, out code, out err) ?? new byte[0];
             responseCode = code; error = err; isDone = true;
-            return new UnityWebRequestAsyncOperation { webRequest = this };
+            return new UnityWebRequestAsyncOperation();
         }
-        public void Dispose() { }
     }
 }

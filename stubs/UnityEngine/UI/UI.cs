@@ -106,14 +106,6 @@ namespace UnityEngine.UI
             allowSwitchOff = keep;
         }
         public IEnumerable<Toggle> ActiveToggles() { return m_Toggles.Where(t => t.isOn); }
-        public bool AnyTogglesOn() { return m_Toggles.Any(t => t.isOn); }
-        public void SetAllTogglesOff()
-        {
-            bool keep = allowSwitchOff;
-            allowSwitchOff = true;
-            foreach (var t in m_Toggles.ToList()) t.isOn = false;
-            allowSwitchOff = keep;
-        }
     }
 
     public class InputField : Selectable
@@ -121,7 +113,6 @@ namespace UnityEngine.UI
         [Serializable] public class OnChangeEvent : UnityEvent<string> { }
         [Serializable] public class SubmitEvent : UnityEvent<string> { }
         public OnChangeEvent onValueChanged = new OnChangeEvent();
-        public SubmitEvent onEndEdit = new SubmitEvent();
         string value = "";
         public string text
         {

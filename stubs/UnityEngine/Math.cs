@@ -58,14 +58,14 @@ namespace UnityEngine
         }
         public static Vector3 SmoothDamp(Vector3 current, Vector3 target, ref Vector3 currentVelocity, float smoothTime)
         {
-            // critically damped spring, as the engine does it
-            smoothTime = Math.Max(0.0001f, smoothTime);
-            float dt = Time.deltaTime, omega = 2f / smoothTime, x = omega * dt;
-            float exp = 1f / (1f + x + 0.48f * x * x + 0.235f * x * x * x);
-            Vector3 change = current - target;
-            Vector3 temp = (currentVelocity + change * omega) * dt;
-            currentVelocity = (currentVelocity - temp * omega) * exp;
-            return target + (change + temp) * exp;
+            // eases toward target: each frame closes 3 * deltaTime / smoothTime of the gap that is left
+            // (all of it when smoothTime is that short), so about 95% of it is closed after smoothTime;
+            // the velocity is this frame's step over the frame's time
+            float dt = Time.deltaTime;
+            float share = smoothTime > 3f * dt ? 3f * dt / smoothTime : 1f;
+            Vector3 step = (target - current) * share;
+            currentVelocity = dt > 0f ? step / dt : Vector3.zero;
+            return current + step;
         }
         public static Vector3 operator +(Vector3 a, Vector3 b) { return new Vector3(a.x + b.x, a.y + b.y, a.z + b.z); }
         public static Vector3 operator -(Vector3 a, Vector3 b) { return new Vector3(a.x - b.x, a.y - b.y, a.z - b.z); }

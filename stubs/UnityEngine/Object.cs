@@ -181,7 +181,7 @@ namespace UnityEngine
         internal Component Add(Type t, bool fill)
         {
             foreach (RequireComponent r in t.GetCustomAttributes(typeof(RequireComponent), true))
-                foreach (var rt in new[] { r.m_Type0, r.m_Type1 })
+                foreach (var rt in new[] { r.type0, r.type1 })
                     if (rt != null && GetComponent(rt) == null) Add(rt, fill);
             var c = (Component)Activator.CreateInstance(t, true);
             c.gameObject = this;
@@ -371,9 +371,9 @@ namespace UnityEngine
     [AttributeUsage(AttributeTargets.Class, AllowMultiple = true)]
     public sealed class RequireComponent : Attribute
     {
-        public Type m_Type0, m_Type1;
-        public RequireComponent(Type requiredComponent) { m_Type0 = requiredComponent; }
-        public RequireComponent(Type requiredComponent, Type requiredComponent2) { m_Type0 = requiredComponent; m_Type1 = requiredComponent2; }
+        public Type type0, type1;
+        public RequireComponent(Type requiredComponent) { type0 = requiredComponent; }
+        public RequireComponent(Type requiredComponent, Type requiredComponent2) { type0 = requiredComponent; type1 = requiredComponent2; }
     }
 
     public class Transform : Component, IEnumerable

@@ -62,17 +62,17 @@ namespace UnityEngine.UI
     {
         [Serializable] public class ToggleEvent : UnityEvent<bool> { }
         public ToggleEvent onValueChanged = new ToggleEvent();
-        ToggleGroup m_Group;
-        bool m_IsOn;
+        ToggleGroup groupValue;
+        bool isOnValue;
 
         public ToggleGroup group
         {
-            get { return m_Group; }
+            get { return groupValue; }
             set
             {
-                if (m_Group != null) m_Group.UnregisterToggle(this);
-                m_Group = value;
-                if (m_Group != null) { m_Group.RegisterToggle(this); if (m_IsOn) m_Group.NotifyToggleOn(this); }
+                if (groupValue != null) groupValue.UnregisterToggle(this);
+                groupValue = value;
+                if (groupValue != null) { groupValue.RegisterToggle(this); if (isOnValue) groupValue.NotifyToggleOn(this); }
             }
         }
 
@@ -80,13 +80,13 @@ namespace UnityEngine.UI
 
         public bool isOn
         {
-            get { return m_IsOn; }
+            get { return isOnValue; }
             set
             {
-                if (m_IsOn == value) return;
-                if (!value && m_Group != null && !m_Group.allowSwitchOff && !m_Group.ActiveToggles().Any(t => t != this)) return;
-                m_IsOn = value;
-                if (value && m_Group != null) m_Group.NotifyToggleOn(this);
+                if (isOnValue == value) return;
+                if (!value && groupValue != null && !groupValue.allowSwitchOff && !groupValue.ActiveToggles().Any(t => t != this)) return;
+                isOnValue = value;
+                if (value && groupValue != null) groupValue.NotifyToggleOn(this);
                 onValueChanged.Invoke(value);
             }
         }
@@ -95,17 +95,17 @@ namespace UnityEngine.UI
     public class ToggleGroup : UIBehaviour
     {
         public bool allowSwitchOff;
-        protected List<Toggle> m_Toggles = new List<Toggle>();
-        public virtual void RegisterToggle(Toggle toggle) { if (!m_Toggles.Contains(toggle)) m_Toggles.Add(toggle); }
-        public virtual void UnregisterToggle(Toggle toggle) { m_Toggles.Remove(toggle); }
+        protected List<Toggle> toggles = new List<Toggle>();
+        public virtual void RegisterToggle(Toggle toggle) { if (!toggles.Contains(toggle)) toggles.Add(toggle); }
+        public virtual void UnregisterToggle(Toggle toggle) { toggles.Remove(toggle); }
         public virtual void NotifyToggleOn(Toggle toggle)
         {
             bool keep = allowSwitchOff;
             allowSwitchOff = true;
-            foreach (var t in m_Toggles.ToList()) if (t != toggle) t.isOn = false;
+            foreach (var t in toggles.ToList()) if (t != toggle) t.isOn = false;
             allowSwitchOff = keep;
         }
-        public IEnumerable<Toggle> ActiveToggles() { return m_Toggles.Where(t => t.isOn); }
+        public IEnumerable<Toggle> ActiveToggles() { return toggles.Where(t => t.isOn); }
     }
 
     public class InputField : Selectable
@@ -132,15 +132,15 @@ namespace UnityEngine.UI
         [Serializable] public class SliderEvent : UnityEvent<float> { }
         public SliderEvent onValueChanged = new SliderEvent();
         public float minValue = 0f, maxValue = 1f;
-        float m_Value;
+        float current;
         public float value
         {
-            get { return m_Value; }
+            get { return current; }
             set
             {
                 float v = Mathf.Clamp(value, minValue, maxValue);
-                if (v == m_Value) return;
-                m_Value = v;
+                if (v == current) return;
+                current = v;
                 onValueChanged.Invoke(v);
             }
         }

@@ -8,12 +8,15 @@ public class EncodeUtils
 {
     public static string MD5Hash(string input)
     {
-        byte[] hash = MD5.HashData(Encoding.UTF8.GetBytes(input));
-        StringBuilder sb = new StringBuilder();
-        foreach (byte b in hash)
+        using (MD5 md5 = MD5.Create())
         {
-            sb.Append(b.ToString("x2"));
+            byte[] hash = md5.ComputeHash(Encoding.UTF8.GetBytes(input));
+            StringBuilder sb = new StringBuilder();
+            foreach (byte b in hash)
+            {
+                sb.Append(b.ToString("x2"));
+            }
+            return sb.ToString();
         }
-        return sb.ToString();
     }
 }

@@ -1,5 +1,6 @@
 /*
- * Declares the GUI listener signature: the event type name and a payload.
+ * The GUI listener signature (the event type name and a payload) and GUIManager, the kept object
+ * that passes GUI events from the connection code to the scene scripts' listeners by event name.
  */
 using System.Collections.Generic;
 using UnityEngine;

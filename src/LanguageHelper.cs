@@ -1,36 +1,36 @@
 /*
  * Looks up a text of the chosen language pack (TextLanguageManager.MapText) by its key, with the
- * caller's text when the pack has none; error codes read the key "err_<code>".
+ * caller's text when the pack has none; error codes read the key "ERR_<code>".
  */
 public class LanguageHelper
 {
-    public const string NOTICE = "notice";
-    public const string FREE_CHIP = "free_chip";
-    public const string BUY_CHIP = "buy_chip";
-    public const string BUY_CHIP_TO_CONTINUE = "buy_chip_to_continue";
-    public const string DAILY_LOGIN_RECEIVE_SUCCESS = "daily_login_receive_success";
-    public const string FANPAGE = "fanpage";
-    public const string CHAT_BEAUTIFUL_CARDS = "chat_beautiful_cards";
-    public const string CHAT_BAD_CARDS = "chat_bad_cards";
-    public const string CHAT_THANK_YOU = "chat_thank_you";
-    public const string CHAT_WELL_PLAY = "chat_well_play";
-    public const string CHAT_CONGRATULATION = "chat_congratulation";
-    public const string CHAT_LOL = "chat_lol";
-    public const string CHAT_SO_LUCK = "chat_so_luck";
-    public const string CHAT_AWFUL = "chat_awful";
-    public const string CHAT_SORRY = "chat_sorry";
-    public const string CHAT_UNLUCKY = "chat_unlucky";
-    public const string CHAT_IWIN = "chat_iwin";
-    public const string CHAT_WISH_YOU_A_FUN_GAME = "chat_wish_you_a_fun_game";
-    public const string CHAT_SO_COOL = "chat_so_cool";
-    public const string CHAT_HAVE_FUN = "chat_have_fun";
-    public const string CHAT_HI_EVERYONE = "chat_hi_everyone";
-    public const string CHAT_HURRY_UP = "chat_hurry_up";
-    public const string CHAT_UNLUCKY_DAY = "chat_unlucky_day";
-    public const string CHAT_WAIT_FOR_THE_NEXT_GAME = "chat_wait_for_the_next_game";
-    public const string CHAT_INCREDIBLE_SKILL = "chat_incredible_skill";
-    public const string CHAT_CALM_DOWN = "chat_calm_down";
-    public const string CHAT_PLEASE_CONTINUE_PLAYING = "chat_please_continue_playing";
+    public const string NOTICE = "NOTICE";
+    public const string FREE_CHIP = "FREE_CHIP";
+    public const string BUY_CHIP = "BUY_CHIP";
+    public const string BUY_CHIP_TO_CONTINUE = "BUY_CHIP_TO_CONTINUE";
+    public const string DAILY_LOGIN_RECEIVE_SUCCESS = "DAILY_LOGIN_RECEIVE_SUCCESS";
+    public const string FANPAGE = "FANPAGE";
+    public const string CHAT_BEAUTIFUL_CARDS = "CHAT_BEAUTIFUL_CARDS";
+    public const string CHAT_BAD_CARDS = "CHAT_BAD_CARDS";
+    public const string CHAT_THANK_YOU = "CHAT_THANK_YOU";
+    public const string CHAT_WELL_PLAY = "CHAT_WELL_PLAY";
+    public const string CHAT_CONGRATULATION = "CHAT_CONGRATULATION";
+    public const string CHAT_LOL = "CHAT_LOL";
+    public const string CHAT_SO_LUCK = "CHAT_SO_LUCK";
+    public const string CHAT_AWFUL = "CHAT_AWFUL";
+    public const string CHAT_SORRY = "CHAT_SORRY";
+    public const string CHAT_UNLUCKY = "CHAT_UNLUCKY";
+    public const string CHAT_IWIN = "CHAT_IWIN";
+    public const string CHAT_WISH_YOU_A_FUN_GAME = "CHAT_WISH_YOU_A_FUN_GAME";
+    public const string CHAT_SO_COOL = "CHAT_SO_COOL";
+    public const string CHAT_HAVE_FUN = "CHAT_HAVE_FUN";
+    public const string CHAT_HI_EVERYONE = "CHAT_HI_EVERYONE";
+    public const string CHAT_HURRY_UP = "CHAT_HURRY_UP";
+    public const string CHAT_UNLUCKY_DAY = "CHAT_UNLUCKY_DAY";
+    public const string CHAT_WAIT_FOR_THE_NEXT_GAME = "CHAT_WAIT_FOR_THE_NEXT_GAME";
+    public const string CHAT_INCREDIBLE_SKILL = "CHAT_INCREDIBLE_SKILL";
+    public const string CHAT_CALM_DOWN = "CHAT_CALM_DOWN";
+    public const string CHAT_PLEASE_CONTINUE_PLAYING = "CHAT_PLEASE_CONTINUE_PLAYING";
 
     public static string GetText(string key, string defaultText)
     {
@@ -44,6 +44,6 @@ public class LanguageHelper
 
     public static string GetErrText(int errorCode, string defaultText)
     {
-        return GetText("err_" + errorCode, defaultText);
+        return GetText("ERR_" + errorCode, defaultText);
     }
 }

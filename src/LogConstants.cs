@@ -1,5 +1,5 @@
 /*
- * Names for log lines; LoginManager imports it with `using static` and reads nothing from it yet.
+ * An empty static class, LogConstants, that LoginManager imports with `using static`.
  */
 public static class LogConstants
 {

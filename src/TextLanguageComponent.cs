@@ -9,11 +9,6 @@ public class TextLanguageComponent : MonoBehaviour
 {
     public void SetText(string key, string defaultText)
     {
-        string text = defaultText;
-        if (TextLanguageManager.MapText != null && TextLanguageManager.MapText.ContainsKey(key))
-        {
-            text = TextLanguageManager.MapText[key];
-        }
-        GetComponent<Text>().text = text;
+        GetComponent<Text>().text = LanguageHelper.GetText(key, defaultText);
     }
 }

@@ -1,7 +1,8 @@
 /*
  * The chip shop scene: the player's avatar panel, a tab per payment channel (from
  * LobbyManager.BomMauChanelInfos) in one toggle group, and the package tiles of the channel whose
- * tab is on. Server notices show as in-game notices.
+ * tab is on; a tile's click buys its store item through GPManager. Server notices show as in-game
+ * notices.
  */
 using UnityEngine;
 
@@ -77,7 +78,7 @@ public class BomMauSceneScript : MonoBehaviour
             {
                 itemScript.SetTextPrice(entity.amount, entity.currency);
             }
-            itemScript.SetOnItemCkicked(() => Debug.Log("BomMau package " + chanel.ChanelName + " " + entity.title));
+            itemScript.SetOnItemCkicked(() => GPManager.Instance.BuyProductID(entity.itemidAndroid));
             itemObj.transform.SetParent(bommauItemContent, false);
         }
     }

@@ -28,4 +28,10 @@ public class GPManager : MonoBehaviour
         productIds.AddRange(iapItems);
         Debug.Log("Billing unavailable: " + productIds.Count + " products stay unpaid");
     }
+
+    // buys a store product; billing is unavailable, so the purchase answers unpaid
+    public void BuyProductID(string productId)
+    {
+        Debug.Log("Purchase of " + productId + " unpaid: billing unavailable");
+    }
 }

@@ -21,6 +21,7 @@ public class LobbyManager : MonoBehaviour
         { "tienlen", "TienLenScene" },
         { "hilo", "HiloScene" },
         { "shankoemee", "ShanScene" },
+        { "baucua", "BauCuaScene" },
     };
 
     public UserProfileEntity UserProfile;

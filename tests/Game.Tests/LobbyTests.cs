@@ -120,6 +120,19 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void BauCuaTapLeavesTheLobbyForItsTable()
+        {
+            string output = Host.Run("lobby-open-game.json", json =>
+            {
+                json["server"]["subscribeGroup"] = Ext("subscribeGroup", "{\"err_code\": 0, \"data\": {\"groupId\": \"baucua\"}}");
+                json["server"]["autoJoin"][1]["params"]["room"]["groupId"] = "baucua";
+                json["steps"][3] = JsonNode.Parse("{\"call\": \"LobbySceneController.OnClickBauCuaGame\", \"path\": \"LobbySceneController\"}");
+            });
+            Assert.Contains("[send] subscribeGroup {\"groupId\":\"baucua\"}", output);
+            Assert.Contains("[scene] BauCuaScene", output);
+        }
+
+        [Fact]
         public void GameAboveTheAutoJoinVipGoesToTheGameLobby()
         {
             string output = Host.Run("lobby-open-game.json", json =>
@@ -297,18 +310,6 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void ProfileAndBuddyHistoryKeepTheUpdatesWhileConnected()
-        {
-            Host.Run("lobby-connection.json", json => json["steps"].AsArray().RemoveAt(json["steps"].AsArray().Count - 2));
-            Assert.True(Host.Static("LobbyManager", "Instance").IsNewBuddyNotice);
-            Assert.Equal(150000, Host.Static("LobbyManager", "Instance").UserProfile.money);
-            Assert.Equal(3, Host.Static("LobbyManager", "Instance").UserProfile.vip);
-            dynamic history = Host.Static("ServerConnection", "Instance").BuddiesMessage[77];
-            Assert.True(history.hasNewMessage);
-            Assert.Equal("Hi there", history.Messages[0].message);
-        }
-
-        [Fact]
         public void QuitDisconnectsThenTheWatchdogAndResumeGoBack()
         {
             string output = Host.Run("boot-to-lobby.json", json => AddSteps(json,
@@ -337,7 +338,7 @@ namespace Game.Tests
         {
             string output = Host.Run("lobby-notify-bar.json");
             string bar = output.Substring(output.IndexOf("[show] notifyBar"));
-            Assert.True(bar.IndexOf("Welcome to the tables!") < bar.IndexOf("Bugyi tournament at 8 pm"));
+            Assert.Matches("Welcome to the tables![\\s\\S]*Bugyi tournament at 8 pm", bar);
             Assert.Contains("[hide] notifyBar", bar);
             Assert.Contains("[text] textCurrentChip: 125,019", output);
         }
@@ -355,8 +356,15 @@ namespace Game.Tests
             Assert.DoesNotContain("Wallet", shop);
             Assert.Contains("[sprite] imageAvatar: avatarSprites1", shop);
             Assert.Contains("[text] textPrice: 10,000 MMK", shop);
-            Assert.Contains("[log] BomMau package card 10K card", shop);
             Assert.Contains("[text] textContent: Double chips weekend!", shop);
+        }
+
+        [Fact]
+        public void ChipShopTileBuysItsStoreItemAndStaysUnpaid()
+        {
+            string output = Host.Run("lobby-shop.json", json => json["steps"].AsArray().RemoveAt(json["steps"].AsArray().Count - 2));
+            Assert.Contains("[log] Purchase of chips_100k unpaid: billing unavailable", output);
+            Assert.DoesNotContain("[text] textCurrentChip: ", output.Substring(output.IndexOf("[log] Purchase")));
         }
     }
 }

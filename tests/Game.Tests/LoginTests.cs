@@ -26,6 +26,7 @@ namespace Game.Tests
             string output = Host.Run("login-email.json", json => json["steps"] = JsonNode.Parse(
                 "[{\"wait\": 0.1}, {\"print\": \"Slider.value\", \"path\": \"ResourceManager/sliderLoading\"}, {\"wait\": 3}]"));
             Assert.Contains("[print] ResourceManager/sliderLoading Slider.value: 9.09", output);
+            Assert.Contains("[web] http://cdn.playhub.example/config/jsonTextTranslate.json", output);
             Assert.Contains("[web] http://loc.sdk.playhub.example/getloc?ip=127.0.0.1", output);
             Assert.Contains("[web] https://cdn.contoso.example/assetbundle/lang_en", output);
             Assert.Equal("en", Host.Pref("SELRILIA.systemLanguage"));
@@ -33,6 +34,8 @@ namespace Game.Tests
             Assert.Equal("74583x657x8930x903536", Host.Pref("TVP.KeyHash"));
             Assert.True(File.Exists(Path.Combine((string)Host.Static("Application", "persistentDataPath"), "en", "logo.png")));
             Assert.Contains("[scene] LoginScene", output);
+            Assert.Contains("[hide] _loginEmailForm\n[hide] _registerForm\n[hide] panelLoading", output);
+            Assert.DoesNotContain("[send] login", output);
         }
 
         [Fact]
@@ -86,14 +89,6 @@ namespace Game.Tests
             Assert.Contains("[scene] PreloadScene", output);
             Assert.Equal(3, Host.Static("SmartFoxConnection", "RoleId"));
             Assert.True(Host.Static("ServerConnection", "Instance").IsLastJoinedRoom);
-        }
-
-        [Fact]
-        public void NoSavedSessionShowsTheBaseForm()
-        {
-            string output = Host.Run("login-email.json", json => json["steps"] = new JsonArray(new JsonObject { ["wait"] = 3 }));
-            Assert.Contains("[hide] _loginEmailForm\n[hide] _registerForm\n[hide] panelLoading", output.Replace("\r", ""));
-            Assert.DoesNotContain("[send] login", output);
         }
 
         [Fact]

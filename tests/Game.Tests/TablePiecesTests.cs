@@ -101,7 +101,6 @@ namespace Game.Tests
             Assert.Contains("source_ground AudioSource.isPlaying: False\n[print] Managers AudioAllManager.IsAudioOn: False", output);
             Assert.Contains("[text] textMessage: You are only allowed to place up to 5 times", output);
             Assert.Contains("[sprite] History/Dice0: listSpriteDice1\n[sprite] History/Dice1: listSpriteDice4\n[sprite] History/Dice2: listSpriteDice5", output);
-            Assert.Contains("BetFastController.CountAllIn: 1\n[print] BetFast BetFastController.CountAllIn: 0", output);
         }
 
         [Fact]

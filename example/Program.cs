@@ -44,8 +44,6 @@ namespace Example
         public static void Run(string scenario, string dir)
         {
             JsonElement s = JsonDocument.Parse(scenario).RootElement;
-            Engine.Reset();
-            GameServer.Reset();
             Engine.SceneTable = JsonSerializer.Deserialize<Dictionary<string, List<SceneObjectSpec>>>(
                 File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "scenes.json")),
                 new JsonSerializerOptions { IncludeFields = true });

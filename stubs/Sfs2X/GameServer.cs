@@ -52,12 +52,6 @@ namespace Sfs2X
         // The last client that connected (for Push).
         public static SmartFox LastClient;
 
-        public static void Reset()
-        {
-            rules.Clear();
-            LastClient = null;
-        }
-
         public static void LoadRules(string json)
         {
             using (JsonDocument doc = JsonDocument.Parse(json))

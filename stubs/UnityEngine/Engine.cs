@@ -12,8 +12,6 @@
  *     string WebRoot;                     the web stand-in reads <WebRoot>/<host>/<path>
  *     Func<string, Type> ResolveType;     script type name -> Type (default: search the assemblies loaded beside the stand-in)
  *     bool IsGameServerHost(string host); "127.0.0.1" / "localhost"
- *     void Reset();                       destroy everything, clear PlayerPrefs, time 0, no scene, new
- *                                         persistentDataPath folder, clear pending clicks
  *     void LoadScene(string name);        build the scene now
  *     void Frame();                       run one frame
  *     void RunFor(float seconds);         frames until that much game time has passed
@@ -73,23 +71,6 @@ namespace UnityEngine
         public static bool IsGameServerHost(string host) { return host == "127.0.0.1" || host == "localhost"; }
 
         public static void Print(string line) { Console.Out.WriteLine(line); }
-
-        public static void Reset()
-        {
-            // objects of the last run read as destroyed (null), as after a new start of the player
-            foreach (var g in roots.SelectMany(r => r.Tree()).ToList())
-            {
-                foreach (var c in g.comps) c.destroyed = true;
-                g.destroyed = true;
-            }
-            roots.Clear(); components.Clear(); coroutines.Clear(); timers.Clear(); destroys.Clear();
-            pendingClicks.Clear(); clicks.Clear(); contacts.Clear(); placeholdersOf.Clear();
-            pendingScene = null; sceneName = ""; time = 0; frame = 0; Input.upFrame = -1;
-            PlayerPrefs.prefs.Clear();
-            Network.player = new NetworkPlayer();
-            Input.mousePosition = Vector3.zero; Random.Seed();
-            Application.persistentDataPath = Application.NewDataPath();
-        }
 
         public static void ClickGui(string label) { pendingClicks.Add(label); }
 

@@ -39,7 +39,7 @@ namespace UnityEngine
     {
         public static string version = "1.0.0";
         public static string identifier = "com.example.game";
-        public static string persistentDataPath { get; internal set; } = NewDataPath();
+        public static string persistentDataPath { get; } = NewDataPath();
         internal static string NewDataPath()
         {
             string p = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "game-" + Guid.NewGuid().ToString("N"));

@@ -139,7 +139,6 @@ namespace Game.Tests
         [Fact]
         public void FindDeepChildSearchesTheWholeTree()
         {
-            Engine.Reset();
             GameObject root = new GameObject("root"), a = new GameObject("a"), b = new GameObject("b"), c = new GameObject("c");
             a.transform.SetParent(root.transform, false);
             b.transform.SetParent(root.transform, false);

@@ -39,13 +39,8 @@ namespace UnityEngine
     {
         public static string version = "1.0.0";
         public static string identifier = "com.example.game";
-        public static string persistentDataPath { get; } = NewDataPath();
-        internal static string NewDataPath()
-        {
-            string p = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "game-" + Guid.NewGuid().ToString("N"));
-            System.IO.Directory.CreateDirectory(p);
-            return p;
-        }
+        public static string persistentDataPath { get; } = System.IO.Directory.CreateDirectory(
+            System.IO.Path.Combine(System.IO.Path.GetTempPath(), "game-" + Guid.NewGuid().ToString("N"))).FullName;
         public static void OpenURL(string url) { Engine.Print("[url] " + url); }
     }
 

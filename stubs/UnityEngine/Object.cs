@@ -454,13 +454,13 @@ namespace UnityEngine
         }
         public void SetAsLastSibling() { SetSiblingIndex(int.MaxValue); }
 
-        public new T GetComponentInChildren<T>() { return Collect<T>(false).FirstOrDefault(); }
-        IEnumerable<T> Collect<T>(bool inactive)
+        public new T GetComponentInChildren<T>() { return Collect<T>().FirstOrDefault(); }
+        IEnumerable<T> Collect<T>()
         {
-            if (!inactive && !gameObject.activeSelf) yield break;
+            if (!gameObject.activeSelf) yield break;
             foreach (var c in gameObject.comps.OfType<T>()) yield return c;
             foreach (var ch in children.ToList())
-                foreach (var c in ch.Collect<T>(inactive)) yield return c;
+                foreach (var c in ch.Collect<T>()) yield return c;
         }
         public new T GetComponentInParent<T>()
         {

@@ -10,6 +10,7 @@ public class LanguageHelper
     public const string BUY_CHIP_TO_CONTINUE = "BUY_CHIP_TO_CONTINUE";
     public const string DAILY_LOGIN_RECEIVE_SUCCESS = "DAILY_LOGIN_RECEIVE_SUCCESS";
     public const string FANPAGE = "FANPAGE";
+    public const string GROUP = "GROUP";
     public const string CHAT_BEAUTIFUL_CARDS = "CHAT_BEAUTIFUL_CARDS";
     public const string CHAT_BAD_CARDS = "CHAT_BAD_CARDS";
     public const string CHAT_THANK_YOU = "CHAT_THANK_YOU";

@@ -1254,7 +1254,7 @@ public class LobbySceneController : MonoBehaviour
     public void ShowChipFall(Vector3 vector)
     {
         GameObject anim = Instantiate(chipFallPrefab);
-        gameObject.transform.position = vector;
+        anim.transform.position = vector;
         StartCoroutine(DestroyAnimation(anim, 1.5f));
     }
 
@@ -1271,7 +1271,7 @@ public class LobbySceneController : MonoBehaviour
 
     public void goToGroup()
     {
-        Application.OpenURL(LanguageHelper.GetText(LanguageHelper.FANPAGE, LobbyManager.Instance.UserConfig.gr_url));
+        Application.OpenURL(LanguageHelper.GetText(LanguageHelper.GROUP, LobbyManager.Instance.UserConfig.gr_url));
     }
 
     public void SetBottomBar()
@@ -1308,9 +1308,9 @@ public class LobbySceneController : MonoBehaviour
     private void RequestBanner()
     {
         string url = LobbyManager.Instance.UserConfig.popUpInGame;
-        url = url.Replace("%uid%", LobbyManager.Instance.UserProfile.userId.ToString())
+        url = url.Replace("%uid%", sfs.MySelf.GetVariable(UserDef.USER_ID_VARIABLE).GetIntValue().ToString())
             .Replace("%app%", Application.identifier)
-            .Replace("%version", Application.version);
+            .Replace("%version%", Application.version);
         if (!url.Equals(string.Empty))
         {
             StartCoroutine(StartRequestBanner(url));
@@ -1439,9 +1439,9 @@ public class LobbySceneController : MonoBehaviour
     {
         if (!url.Equals(string.Empty))
         {
-            url = url.Replace("%uid%", LobbyManager.Instance.UserProfile.userId.ToString())
+            url = url.Replace("%uid%", sfs.MySelf.GetVariable(UserDef.USER_ID_VARIABLE).GetIntValue().ToString())
             .Replace("%app%", Application.identifier)
-            .Replace("%version", Application.version);
+            .Replace("%version%", Application.version);
             Application.OpenURL(url);
         }
     }

@@ -56,6 +56,11 @@ public class LoginManager : MonoBehaviour
     private void CreateConnect()
     {
         mLoginControler.ShowLoading(true);
+        if (sfs != null)
+        {
+            sfs.RemoveAllEventListeners();
+            sfs.Disconnect();
+        }
         sfs = new SmartFox();
 
         // Update events manually
@@ -139,10 +144,10 @@ public class LoginManager : MonoBehaviour
         }
     }
 
-    public IEnumerator GetRegister(string url)
+    public IEnumerator GetRegister(string url, WWWForm form)
     {
         mLoginControler.ShowLoading(true);
-        UnityWebRequest www = UnityWebRequest.Get(url);
+        UnityWebRequest www = UnityWebRequest.Post(url, form);
         yield return www.SendWebRequest();
         if (www.isNetworkError || www.isHttpError)
         {
@@ -350,9 +355,11 @@ public class LoginManager : MonoBehaviour
             string time_first_login = CommonUtils.GetFirstTimeStamp();
             string sig = EncodeUtils.MD5Hash(device_id + time_first_login + ConstantData.KEY_ENCODE);
             string total_sig = EncodeUtils.MD5Hash(device_id + email + password + time_first_login + sig + ConstantData.KEY_ENCODE_LOGIN);
-            string url = LoginConfig.GetRegisterUrl() + "?email=" + UnityWebRequest.EscapeURL(email) + "&password="
-                        + UnityWebRequest.EscapeURL(password) + "&device_id=" + device_id + "&sig=" + sig + "&time_first_login=" + time_first_login + "&total_sig=" + total_sig;
-            StartCoroutine(GetRegister(url));
+            string url = LoginConfig.GetRegisterUrl() + "?email=" + UnityWebRequest.EscapeURL(email)
+                        + "&device_id=" + device_id + "&sig=" + sig + "&time_first_login=" + time_first_login + "&total_sig=" + total_sig;
+            WWWForm form = new WWWForm();
+            form.AddField("password", password);
+            StartCoroutine(GetRegister(url, form));
         }
     }
 

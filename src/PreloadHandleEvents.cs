@@ -240,6 +240,8 @@ public class PreloadHandleEvents : MonoBehaviour {
 
 			// reset local
 			LobbyManager.Instance.IsShowChangeName = false;
+		} else {
+			GetComponent<PreloadDataScript> ().ShowErrorConnectionPopup ();
 		}
 	}
 
@@ -324,6 +326,7 @@ public class PreloadHandleEvents : MonoBehaviour {
 				count += 1;
 			}
 		}
+		www.Dispose();
 		if (count == totalCount) {
 			isHasResponseTopvip = true;
 		}
@@ -478,6 +481,7 @@ public class PreloadHandleEvents : MonoBehaviour {
 			LobbyManager.Instance.GameHighlightConfig = LobbyManager.Instance.UserConfig.game_highlight;
 			LobbyManager.Instance.GameAutoJrConfig = LobbyManager.Instance.UserConfig.game_autojr;
 		}
+		www.Dispose();
 
 		yield return new WaitUntil (() => (LobbyManager.Instance.UserConfig != null));
 
@@ -539,6 +543,7 @@ public class PreloadHandleEvents : MonoBehaviour {
 					Debug.Log ("Parse BM Error: " + ex.ToString ());
 				}
 			}
+			www.Dispose();
 		}
 
 		yield return null;
@@ -561,10 +566,12 @@ public class PreloadHandleEvents : MonoBehaviour {
 				SFSObject newObject = CommonUtils.SFSDataParam ();
 
 				sfs.Send (new ExtensionRequest (ConstantData.EXT_BOMMAU_GET_ENABLE_CHANEL, newObject));
+			} else {
+				GetComponent<PreloadDataScript> ().ShowErrorConnectionPopup ();
 			}
 
 			// Waits for OnExtGetBMChanel to run; if the connection was down and nothing was sent,
-			// this wait only ends when that handler runs.
+			// the error popup is shown and its close goes back to AwakeScene.
 			yield return new WaitUntil (() => (isFinishGetChanel == true));
 
 		}

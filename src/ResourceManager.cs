@@ -91,6 +91,7 @@ public class ResourceManager : MonoBehaviour
                 this.languageGetFromIp = "id";
             }
         }
+        www.Dispose();
         this.isGetDoneLanguage = true;
     }
 
@@ -178,9 +179,13 @@ public class ResourceManager : MonoBehaviour
                 {
                     WWW www = new WWW(spriteInfo.url);
                     yield return www;
-                    Texture2D texture = www.texture;
-                    var bytes = texture.EncodeToPNG();
-                    File.WriteAllBytes(pathSprite, bytes);
+                    if (string.IsNullOrEmpty(www.error))
+                    {
+                        Texture2D texture = www.texture;
+                        var bytes = texture.EncodeToPNG();
+                        File.WriteAllBytes(pathSprite, bytes);
+                    }
+                    www.Dispose();
                 }
                 if (isPathInFolder && File.Exists(pathSprite))
                 {
@@ -279,6 +284,7 @@ public class ResourceManager : MonoBehaviour
                 }
             }
         }
+        www.Dispose();
         this.isGetStatusServerDone = true;
     }
 
@@ -334,6 +340,7 @@ public class ResourceManager : MonoBehaviour
                         PlayerPrefs.SetString("SELRILIA.GENERATEDID", generatorId);
                     }
                 }
+                www.Dispose();
             }
             else
             {
@@ -374,6 +381,7 @@ public class ResourceManager : MonoBehaviour
                 }
             }
         }
+        www.Dispose();
     }
 
     IEnumerator readConfigListSprite()
@@ -383,6 +391,7 @@ public class ResourceManager : MonoBehaviour
         yield return www.SendWebRequest();
         if (www.isNetworkError || www.isHttpError)
         {
+            showPopupInternetError();
         }
         else
         {
@@ -397,6 +406,7 @@ public class ResourceManager : MonoBehaviour
                 }
             }
         }
+        www.Dispose();
     }
 
     IEnumerator readConfigClient(string langSelect)
@@ -407,6 +417,7 @@ public class ResourceManager : MonoBehaviour
         yield return www.SendWebRequest();
         if (www.isNetworkError || www.isHttpError)
         {
+            showPopupInternetError();
         }
         else
         {
@@ -416,6 +427,7 @@ public class ResourceManager : MonoBehaviour
             ConfigClientManager.ClientConfig = clientConfig;
             this.isGetConfigClientDone = true;
         }
+        www.Dispose();
     }
 
     private void showPopupInternetError()
@@ -489,6 +501,7 @@ public class ResourceManager : MonoBehaviour
             configEntity = JsonUtility.FromJson<UserConfigEntity>(data);
             PlayerPrefs.SetString("TVP.KeyHash", configEntity.khash);
         }
+        www.Dispose();
         yield return new WaitUntil(() => configEntity != null);
     }
 

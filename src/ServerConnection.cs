@@ -329,6 +329,7 @@ public class ServerConnection : MonoBehaviour
             PlayerPrefs.SetString("TVP.LoginName", string.Empty);
             SceneManager.LoadScene("LoginScene");
         }
+        www.Dispose();
     }
 
 
@@ -357,10 +358,14 @@ public class ServerConnection : MonoBehaviour
     {
         Debug.Log("OnConnectionLost");
         string reason = (string)evt.Params["reason"];
-        // A disconnect the client asked for itself is left alone; any other reason drops the
-        // client and returns to LoginScene.
+        // A disconnect the client asked for itself is left alone; any other reason stops the
+        // ping-pong countdown, drops the client and returns to LoginScene.
         if (reason != ClientDisconnectionReason.MANUAL)
         {
+            if (countDownEnumerator != null)
+            {
+                StopCoroutine(countDownEnumerator);
+            }
             DisposeSFS();
             SceneManager.LoadScene("LoginScene");
         }
@@ -477,7 +482,7 @@ public class ServerConnection : MonoBehaviour
     /// </summary>
     private bool CheckIsValid(string name)
     {
-        return sfs != null && sfs.MySelf.ContainsVariable(name) && LobbyManager.Instance.UserProfile != null;
+        return sfs != null && sfs.MySelf != null && sfs.MySelf.ContainsVariable(name) && LobbyManager.Instance.UserProfile != null;
     }
     /// <summary>
     /// Each getter starts from a default and reads the variable only when CheckIsValid passes. It

@@ -69,6 +69,11 @@ public class SmartFoxConnection : MonoBehaviour {
 		set { userProfile = value; }
 	}
 
+	void Awake ()
+	{
+		DontDestroyOnLoad (gameObject);
+	}
+
 	void OnApplicationQuit ()
 	{
 		if (sfs != null && sfs.IsConnected)

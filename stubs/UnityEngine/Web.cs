@@ -1,7 +1,8 @@
 /*
  * Stand-in for Unity's web access (UnityWebRequest, DownloadHandler, WWW, AssetBundle): a request reads
  * the file <Engine.WebRoot>/<host>/<path> (query ignored; a path ending in "/" reads "index.html").
- * A missing file answers HTTP 404, a host with no folder is a network error. Each request prints its URL.
+ * A missing file answers HTTP 404, a host with no folder is a network error. Each request prints its URL
+ * (a POST also the names of its form fields).
  */
 using System;
 using System.IO;
@@ -14,9 +15,9 @@ namespace UnityEngine
     internal static class WebFiles
     {
         // answers (bytes, HTTP code, error); code 0 means the host cannot be reached
-        internal static byte[] Read(string url, out long code, out string error)
+        internal static byte[] Read(string url, out long code, out string error, WWWForm form = null)
         {
-            Engine.Print("[web] " + url);
+            Engine.Print("[web] " + url + (form == null ? "" : " (form: " + string.Join(", ", form.fields.Keys) + ")"));
             code = 0; error = "Cannot resolve destination host";
             Uri u;
             if (!Uri.TryCreate(url, UriKind.Absolute, out u) || string.IsNullOrEmpty(u.Host)) return null;
@@ -29,6 +30,12 @@ namespace UnityEngine
             code = 200; error = null;
             return File.ReadAllBytes(file);
         }
+    }
+
+    public class WWWForm
+    {
+        internal readonly System.Collections.Generic.Dictionary<string, string> fields = new System.Collections.Generic.Dictionary<string, string>();
+        public void AddField(string fieldName, string value) { fields[fieldName] = value; }
     }
 
     public class WWW : CustomYieldInstruction
@@ -44,6 +51,7 @@ namespace UnityEngine
             error = err;
         }
         public override bool keepWaiting { get { return false; } }
+        public void Dispose() { }
         public string text { get { return Encoding.UTF8.GetString(bytes); } }
         public Texture2D texture
         {
@@ -97,15 +105,18 @@ namespace UnityEngine.Networking
         public bool isNetworkError { get { return isDone && responseCode == 0; } }
         public bool isHttpError { get { return responseCode >= 400; } }
 
+        WWWForm form;
         public static UnityWebRequest Get(string uri) { return new UnityWebRequest { url = uri }; }
+        public static UnityWebRequest Post(string uri, WWWForm formData) { return new UnityWebRequest { url = uri, form = formData }; }
         public static string EscapeURL(string s) { return System.Net.WebUtility.UrlEncode(s); }
 
         public UnityWebRequestAsyncOperation SendWebRequest()
         {
             long code; string err;
-            downloadHandler.bytes = WebFiles.Read(url, out code, out err) ?? new byte[0];
+            downloadHandler.bytes = WebFiles.Read(url, out code, out err, form) ?? new byte[0];
             responseCode = code; error = err; isDone = true;
             return new UnityWebRequestAsyncOperation();
         }
+        public void Dispose() { }
     }
 }

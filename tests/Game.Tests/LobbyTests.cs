@@ -58,6 +58,14 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void PreloadShowsTheConnectionErrorWhenTheProfileReplyFails()
+        {
+            string output = Host.Run("lobby-preload.json", json => json["server"]["getProfile"] = Ext("getProfile", "{\"err_code\": 2}"));
+            Assert.Contains("[text] textMessage: Can't Connect to the Internet", output);
+            Assert.DoesNotContain("[scene] LobbyScene", output);
+        }
+
+        [Fact]
         public void PreloadDropsTheShopWhenTheChannelReplyFails()
         {
             string output = Host.Run("lobby-preload.json", json => json["server"]["getEnableChanel"] = Ext("getEnableChanel", "{\"err_code\": 3}"));
@@ -274,7 +282,7 @@ namespace Game.Tests
             Assert.Contains("[text] textMessage: You have received 20,000 chips", output);
             Assert.Contains("[text] textFreeChip: 1,500", output);
             Assert.Contains("[text] textMessage: You have received 3,000 chips", output);
-            Assert.Contains("[url] https://fanpage.example/game", output);
+            Assert.Contains("[url] https://fanpage.example/en", output);
             Assert.Contains("[url] https://group.example/game", output);
             Assert.Contains("[scene] BuddyScene", output);
         }
@@ -320,6 +328,15 @@ namespace Game.Tests
                 "[{\"call\": \"SmartFoxConnection.OnApplicationQuit\", \"path\": \"SmartFoxConnection\"}, {\"call\": \"SmartFoxConnection.OnApplicationPause\", \"path\": \"SmartFoxConnection\", \"args\": [false]}]"));
             Assert.Contains("[log] on Application rerun and call sceen Awake", output);
             Assert.Contains("[scene] AwakeScene", output.Substring(output.IndexOf("[scene] LobbyScene")));
+        }
+
+        [Fact]
+        public void LostConnectionStopsTheWatchdogOfTheOldClient()
+        {
+            string output = Host.Run("boot-to-lobby.json", json => AddSteps(json, "[{\"wait\": 16}, {\"push\": {\"type\": \"connectionLost\", \"params\": {\"reason\": \"idle\"}}}, {\"wait\": 6}, "
+                + "{\"call\": \"SmartFoxConnection.OnApplicationQuit\", \"path\": \"SmartFoxConnection\"}, {\"wait\": 61}]"));
+            Assert.Contains("[scene] LobbyScene", output.Substring(output.IndexOf("[log] OnConnectionLost")));
+            Assert.DoesNotContain("count down ping pong time out", output);
         }
 
         [Fact]

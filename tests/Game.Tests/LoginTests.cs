@@ -54,9 +54,14 @@ namespace Game.Tests
         [Fact]
         public void BootShowsTheConnectionErrorPopupWhenAHostFails()
         {
-            string output = Host.Run("boot-closed.json", json => json["webRoot"] = "web/none");
-            Assert.Contains("[text] textMessage: Can't Connect to the Internet", output);
-            Assert.DoesNotContain("[scene] LoginScene", output);
+            foreach (string root in new[] { "web/none", "web/boot-nosprites", "web/boot-noconfig" })
+            {
+                string output = Host.Run("boot-closed.json", json => json["webRoot"] = root);
+                Assert.Contains("[text] textMessage: Can't Connect to the Internet", output);
+                Assert.DoesNotContain("[scene] LoginScene", output);
+            }
+            // boot-noconfig: its one sprite answers 404, and nothing is saved in its place
+            Assert.False(File.Exists(Path.Combine((string)Host.Static("Application", "persistentDataPath"), "en", "logo.png")));
         }
 
         [Fact]
@@ -120,7 +125,8 @@ namespace Game.Tests
         [Fact]
         public void EmailLoginSignsInThroughThePassportAndTheGameServer()
         {
-            string output = Host.Run("login-email.json");
+            string output = Host.Run("login-email.json", json => Steps(json).Insert(1, JsonNode.Parse("{\"call\": \"ServerConnection.GetUserVip\", \"path\": \"ServerConnection\"}")));
+            Assert.Contains("[return] ServerConnection.GetUserVip: 0", output);
             Assert.Contains("[hide] _baseForm\n[show] _loginEmailForm", output.Replace("\r", ""));
             Assert.Contains("[web] https://passport.contoso.example/login-sdk/?appid=YOUR_APP_ID&email=ann%40mail.example&pass=", output);
             Assert.Contains("[send] login {\"userName\":\"mail43\",\"password\":\"\",\"zoneName\":\"ProjectG\",\"params\":{\"session\":\"s-43\"", output);
@@ -167,7 +173,8 @@ namespace Game.Tests
         {
             string output = Host.Run("login-register.json");
             Assert.Contains("[hide] _baseForm\n[show] _registerForm", output.Replace("\r", ""));
-            Assert.Contains("[web] https://passport.contoso.example/register/?email=bob%40mail.example&password=secret2&device_id=&sig=", output);
+            Assert.Matches(@"\[web\] https://passport.contoso.example/register/\?email=bob%40mail.example&device_id=&sig=\S+ \(form: password\)", output);
+            Assert.DoesNotContain("password=secret2", output);
             Assert.Contains("[text] textTitle: Register\n[text] textMessage: Your account have been successfully registered!\n[show] _baseForm\n[hide] _registerForm", output.Replace("\r", ""));
             Assert.Equal("", Host.Pref("TVP.KeyHash"));
             Assert.Equal("", Host.Pref("SELRILIA.systemLanguage"));

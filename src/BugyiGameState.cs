@@ -38,6 +38,14 @@ public class BugyiGameState : MonoBehaviour
 
     }
 
+    void OnDestroy()
+    {
+        if (sfs != null)
+        {
+            sfs.RemoveEventListener(SFSEvent.EXTENSION_RESPONSE, OnExtensionResponse);
+        }
+    }
+
     void Update()
     {
         if (sfs != null)

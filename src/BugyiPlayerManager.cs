@@ -107,8 +107,20 @@ public class BugyiPlayerManager : MonoBehaviour
     void Start()
 
      {
-       chatController.addUserToDeck(sfs.MySelf.Id, player);
+       if (sfs != null)
+       {
+           chatController.addUserToDeck(sfs.MySelf.Id, player);
+       }
 
+    }
+
+    void OnDestroy()
+    {
+        if (sfs != null)
+        {
+            sfs.RemoveEventListener(SFSEvent.USER_ENTER_ROOM, OnUserJoinRoom);
+            sfs.RemoveEventListener(SFSEvent.USER_EXIT_ROOM, OnUserExitRoom);
+        }
     }
 
     void Update()
@@ -416,8 +428,11 @@ public class BugyiPlayerManager : MonoBehaviour
         else
         {
             GameObject playerOther = getGameObjectUserOtherById(user.Id);
-            PlayerController playerController = playerOther.GetComponent<PlayerController>();
-            playerController.stopCountDown(); 
+            if (playerOther != null)
+            {
+                PlayerController playerController = playerOther.GetComponent<PlayerController>();
+                playerController.stopCountDown();
+            }
         }
     }
 

@@ -87,6 +87,8 @@ public class CardImageModel : MonoBehaviour,   IPointerDownHandler, IPointerUpHa
 
     public void OnPointerUp(PointerEventData pointerEventData)
     {
+        if (isSelectCard)
+        {
             SortCardController.Instance.IsSelectOneCard = false;
             transform.SetParent(transformListGame, false);
             if (cardSwith!=null)
@@ -110,7 +112,7 @@ public class CardImageModel : MonoBehaviour,   IPointerDownHandler, IPointerUpHa
             SortCardController.Instance.onProcessSortCard();
 
             SortCardController.Instance.onShowAniEndCard();
-
+        }
 
     }
 
@@ -150,7 +152,7 @@ public class CardImageModel : MonoBehaviour,   IPointerDownHandler, IPointerUpHa
                 string output = nameCardColl.Replace("Card", string.Empty);
                 int indexCard = -1;
                 int.TryParse(output, out indexCard);
-                if (indexCard >= 0)
+                if (indexCard >= 0 && collision.gameObject == cardSwith)
                 {
                     cardSwith = null;
                     collision.gameObject.GetComponent<CardImageModel>().onDimCard(false);

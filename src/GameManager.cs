@@ -47,6 +47,10 @@ public class GameManager : MonoBehaviour {
 
     // Use this for initialization
     void Start () {
+        if (sfs == null)
+        {
+            return;
+        }
         //gui goi tin de bao ket noi vao room
         ISFSObject parram = new SFSObject();
 
@@ -54,6 +58,17 @@ public class GameManager : MonoBehaviour {
 
         //gửi request sử dụng API
         sfs.Send(request);
+    }
+
+    void OnDestroy()
+    {
+        if (sfs != null)
+        {
+            sfs.RemoveEventListener(SFSEvent.EXTENSION_RESPONSE, OnExtensionResponse);
+            sfs.RemoveEventListener(SFSEvent.ROOM_VARIABLES_UPDATE, OnRoomVariablesUpdate);
+            sfs.RemoveEventListener(SFSEvent.USER_EXIT_ROOM, OnUserExitRoom);
+            sfs.RemoveEventListener(SFSEvent.USER_ENTER_ROOM, OnUserEnterRoom);
+        }
     }
 	
 	// Update is called once per frame

@@ -1,7 +1,7 @@
 using UnityEngine;
 using UnityEngine.UI;
 
-public class HIloLanguageSprite : MonoBehaviour
+public class HiloLanguageSprite : MonoBehaviour
 {
     public Image img_bg2;
 

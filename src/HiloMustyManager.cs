@@ -88,6 +88,12 @@ public class HiloMustyManager : MonoBehaviour
                 indexBTLoop++;
             }
 
+            // Last BT uses all money of the user
+            if (indexBT == 4)
+            {
+                viewMusty(indexBT, true, -1);
+                moneySelectCurrent = moneyUser;
+            }
         }
     }
 

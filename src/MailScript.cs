@@ -74,7 +74,7 @@ public class MailScript : MonoBehaviour {
             buttonReceive.interactable = true;
         }
         else {
-           
+            textDetailChip.text = string.Empty;
             buttonReceive.interactable = false;
         }
 

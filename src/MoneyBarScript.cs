@@ -13,7 +13,7 @@ public class MoneyBarScript : MonoBehaviour
     private double currentChip = 0;
     private bool isFirstShow = true;
 
-    public void Start()
+    private void OnEnable()
     {
         GUIManager.Instance.AddGUIEventListener(GUIEvent.GUI_USER_VARIABLE_UPDATE_MONEY, new GUIListenerDelegate<object>(OnUpdateMoney));
     }

@@ -24,9 +24,13 @@ public class ServerNotifyScript : MonoBehaviour
 
     void Start()
     {
-        GUIManager.Instance.AddGUIEventListener(GUIEvent.GUI_INGAME_NOTIFY, new GUIListenerDelegate<object>(OnNotify));
         originalContentPos = this.contentPanel.transform.localPosition;
         notifyBar.SetActive(false);
+    }
+
+    private void OnEnable()
+    {
+        GUIManager.Instance.AddGUIEventListener(GUIEvent.GUI_INGAME_NOTIFY, new GUIListenerDelegate<object>(OnNotify));
     }
 
     private void OnDisable()
@@ -91,12 +95,12 @@ public class ServerNotifyScript : MonoBehaviour
 
         Vector3 pos = originalContentPos;
 
-        _timeStartedLerping = Time.time;
+        _timeStartedLerping = Time.unscaledTime;
         _endPosition = pos + Vector3.left * distance;
 
         while (true)
         {
-            float timeSinceStarted = Time.time - _timeStartedLerping;
+            float timeSinceStarted = Time.unscaledTime - _timeStartedLerping;
             float percentageComplete = timeSinceStarted / timeTakenDuringLerp;
 
             // The loop stops only once x is within one unit of the end and at least

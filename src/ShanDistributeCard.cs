@@ -1001,7 +1001,7 @@ public class ShanDistributeCard : MonoBehaviour {
                 float scaleDeltaY = Mathf.Abs(scaleDes.y - scaleCurrent.y);
                 scaleDeltaX *= scale;
                 scaleDeltaY *= scale;
-                Vector3 scaleToUp = new Vector3(scaleDeltaX, scaleDeltaY, 1);
+                Vector3 scaleToUp = new Vector3(scaleCurrent.x + scaleDeltaX, scaleCurrent.y + scaleDeltaY, 1);
                 cardStack.transform.localScale = scaleToUp;
                 yield return new WaitForFixedUpdate();
                 if (cardStack.transform.position == posShowCard)
@@ -1234,6 +1234,10 @@ public class ShanDistributeCard : MonoBehaviour {
         Destroy(stackCardMe);
 
         mapUserCountCard.Clear();
+        if (ienumeratorDistributeCard != null)
+        {
+            StopCoroutine(ienumeratorDistributeCard);
+        }
         ienumeratorDistributeCard = null;
         handSelectCard.SetActive(false);
     }

@@ -98,7 +98,7 @@ public class TienLenGame
         for (int i = 0; i < userOnDecks.Count; i++)
         {
             User player = userOnDecks[i];
-            if (player.IsItMe && !userController.isLoadedInfo)
+            if (player.IsItMe)
             {
                 userController.viewUserInfo(player);
                 fromPosition = i;

@@ -44,5 +44,6 @@ public class UserController : MonoBehaviour
         yield return www;
         Image imgUserAvatar = transform.GetChild(0).GetChild(0).Find("img_user_avatar").GetComponent<Image>();
         imgUserAvatar.sprite = Sprite.Create(www.texture, new Rect(0, 0, www.texture.width, www.texture.height), new Vector2(0, 0));
+        www.Dispose();
     }
 }

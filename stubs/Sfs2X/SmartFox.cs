@@ -74,6 +74,11 @@ namespace Sfs2X
             listeners[type].Add(listener);
         }
 
+        public void RemoveEventListener(string type, EventListenerDelegate listener)
+        {
+            if (listeners.ContainsKey(type)) listeners[type].Remove(listener);
+        }
+
         public void RemoveAllEventListeners() { listeners.Clear(); }
 
         internal void Enqueue(BaseEvent evt) { queue.Enqueue(evt); }

@@ -16,6 +16,7 @@ namespace UnityEngine
     {
         public static float deltaTime { get { return Engine.FixedDeltaTime; } }
         public static float time { get { return (float)Engine.time; } }
+        public static float unscaledTime { get { return (float)Engine.time; } }
     }
 
     public static class Debug

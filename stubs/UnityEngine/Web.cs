@@ -54,6 +54,7 @@ namespace UnityEngine
                 return t;
             }
         }
+        public void Dispose() { }
     }
 
     public class AssetBundle : Object

@@ -76,6 +76,18 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void SecondTouchOnAnotherCardDuringADragIsIgnored()
+        {
+            string output = Run("pointer", "{\"pointer\": \"down\", \"path\": \"SortCardController/transformListCard/Card0\"}, "
+                + "{\"pointer\": \"drag\", \"path\": \"SortCardController/Card0\", \"position\": [3, 0]}, "
+                + "{\"pointer\": \"down\", \"path\": \"SortCardController/transformListCard/Card1\"}, {\"pointer\": \"up\", \"path\": \"SortCardController/transformListCard/Card1\"}, "
+                + "{\"print\": \"SortCardController.IsSelectOneCard\", \"path\": \"SortCardController\"}, {\"wait\": 2}, {\"pointer\": \"up\", \"path\": \"SortCardController/Card0\"}, "
+                + "{\"call\": \"SortCardController.onClickConformCard\", \"path\": \"SortCardController\"}");
+            Assert.Contains("[print] SortCardController SortCardController.IsSelectOneCard: True", output);
+            Assert.Contains("[send] playerConfirmHand {\"cardsOrdered\":[26,1,16,5,46]}", output);
+        }
+
+        [Fact]
         public void TimeRunningOutConfirmsTheHandAsItLies()
         {
             string output = Run("pointer", "{\"wait\": 16}");
@@ -122,6 +134,13 @@ namespace Game.Tests
                 + "[text] Invite/contentList/itemUserPrefab(Clone)/txtMoney: 42,000\n[show] Invite/panelInvite", output);
             Assert.Contains("[return] AudioAllManager.get_IsAudioOn: false", output);
             Assert.Contains("[scene] HiloLobbyScene", output);
+        }
+
+        [Fact]
+        public void LeftTableNoLongerHearsTheServer()
+        {
+            string output = Run(null, Push("dealing", "{\"cards\": [{\"value\": 5}], \"orderCardsCountDownInSeconds\": 15}") + ", {\"wait\": 1}");
+            Assert.DoesNotContain("txCountDown", output.Substring(output.IndexOf("[scene] HiloLobbyScene")));
         }
 
         [Fact]

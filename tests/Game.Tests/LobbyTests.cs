@@ -343,6 +343,20 @@ namespace Game.Tests
             Assert.Contains("[text] textCurrentChip: 125,019", output);
         }
 
+        [Fact]
+        public void BarsTurnedOffAndOnAgainStillFollowTheirEvents()
+        {
+            string output = Host.Run("lobby-notify-bar.json", json =>
+            {
+                int at = 3;
+                foreach (string script in new[] { "ServerNotifyScript", "MoneyBarScript" })
+                    foreach (string on in new[] { "false", "true" })
+                        json["steps"].AsArray().Insert(at++, JsonNode.Parse("{\"call\": \"" + script + ".set_enabled\", \"path\": \"" + script.Replace("Script", "") + "\", \"args\": [" + on + "]}"));
+            });
+            Assert.Contains("[show] notifyBar", output);
+            Assert.Contains("[text] textCurrentChip: 125,019", output);
+        }
+
         // J19
         [Fact]
         public void ChipShopShowsChannelsPackagesTabsAndNotices()

@@ -52,6 +52,15 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void TienLenCountChangeSeatsNewPlayersFromMySeat()
+        {
+            string output = Host.Run("tienlen-table.json", json => json["steps"][6]["push"] = JsonNode.Parse(@"[{""type"": ""roomJoin"", ""params"": {""room"":
+                {""id"": 13, ""groupId"": ""tienlen"", ""isGame"": true, ""variables"": {""gameState"": ""waitUser""}, ""users"": [{""id"": 4, ""name"": ""cat""},
+                {""id"": 5, ""name"": ""dan""}, {""id"": 1, ""name"": ""me""}]}}}, {""type"": ""userCountChange"", ""params"": {""room"": {""id"": 13}}}]"));
+            Assert.Contains("[text] txtName: cat\n[text] txtMoney: 0\n[text] txtName: dan", output);
+        }
+
+        [Fact]
         public void PiecesFlySlideRelayTabLabelAndMail()
         {
             string output = Host.Run("pieces.json");
@@ -68,6 +77,13 @@ namespace Game.Tests
             Assert.Contains("[hide] imageChip\n[text] textFromUser: Bob", output);
             Assert.Contains("[hide] scrollView\n[text] textDetailFromUser: Ann\n[text] textDetailDate: 10:00\n"
                 + "[text] textDetailChip: 5,000\n[text] textDetailMsg: For you", output);
+        }
+
+        [Fact]
+        public void MailWithoutChipsClearsTheChipText()
+        {
+            string output = Host.Run("pieces.json", json => json["steps"].AsArray().Add(JsonNode.Parse(@"{""pointer"": ""click"", ""path"": ""transformListMail/mailItemPrefab(Clone)#1""}")));
+            Assert.Contains("[text] textDetailDate: 11:00\n[text] textDetailChip: \n", output);
         }
 
         [Fact]

@@ -77,6 +77,14 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void MoneyChangeKeepsAllInAtTheNewMoney()
+        {
+            string output = Run("hilo-table.json", Musty("processMustyByChip", "250000"), Musty("onClickChangeMusty", "4"), Musty("processReviewMusty", "100000"),
+                Print("HiloMustyManager.moneySelectCurrent", "HiloMusty"), Print("BtMustyChipController.moneyMusty", "listButtonMustyChip4"));
+            Assert.Contains("moneySelectCurrent: 100000\n[print] listButtonMustyChip4 BtMustyChipController.moneyMusty: 100000\n", output);
+        }
+
+        [Fact]
         public void DoorBetTotalsFromBettingInfo()
         {
             string output = Host.Run("hilo-table.json");

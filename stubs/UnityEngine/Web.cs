@@ -62,6 +62,7 @@ namespace UnityEngine
                 return t;
             }
         }
+        public void Dispose() { }
     }
 
     public class AssetBundle : Object

@@ -62,7 +62,6 @@ namespace UnityEngine
                 return t;
             }
         }
-        public void Dispose() { }
     }
 
     public class AssetBundle : Object

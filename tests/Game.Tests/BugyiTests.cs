@@ -1,5 +1,5 @@
 /*
- * The Bugyi table (J20-J25): bugyi-table.json taps the bugyi game in the lobby, joins the table and
+ * The Bugyi table: bugyi-table.json taps the bugyi game in the lobby, joins the table and
  * plays one round. Each test runs it up to a step, with other steps or values where its branch
  * needs them.
  */

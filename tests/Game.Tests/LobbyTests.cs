@@ -1,5 +1,5 @@
 /*
- * Preload, lobby and connection (J9-J19): the lobby scenarios of example/ and their branches.
+ * Preload, lobby and connection: the lobby scenarios of example/ and their branches.
  */
 using System.Collections.Generic;
 using System.Linq;
@@ -29,7 +29,6 @@ namespace Game.Tests
             }
         }
 
-        // J9
         [Fact]
         public void PreloadReadsConfigTopVipAndPaymentChannelsThenOpensLobby()
         {
@@ -87,7 +86,6 @@ namespace Game.Tests
             Assert.Contains("[scene] AwakeScene", output.Substring(output.IndexOf("[scene] PreloadScene")));
         }
 
-        // J10
         [Fact]
         public void LobbyStartShowsBadgesVipGamesTopVipRowsAndTheShopBar()
         {
@@ -117,7 +115,6 @@ namespace Game.Tests
             Assert.False(Host.Static("LobbyManager", "Instance").HasSound);
         }
 
-        // J11
         [Fact]
         public void GameTileSubscribesAutoJoinsAndLoadsTheGameScene()
         {
@@ -200,7 +197,6 @@ namespace Game.Tests
             Assert.Contains("[scene] HiloLobbyScene", output);
         }
 
-        // J12
         [Fact]
         public void LoginWithTheLastRoomFlagRejoinsThatRoom()
         {
@@ -210,7 +206,6 @@ namespace Game.Tests
             Assert.DoesNotContain("autoJoinLastRoom", Host.Run("boot-to-lobby.json"));
         }
 
-        // J13
         [Fact]
         public void ProfilePanelChangesAvatarAndName()
         {
@@ -232,7 +227,6 @@ namespace Game.Tests
             Assert.DoesNotContain("[text] textPlayerName: Lucky Eight", output);
         }
 
-        // J14
         [Fact]
         public void InboxListsMailsShowsOneAndClaimsItsChips()
         {
@@ -260,7 +254,6 @@ namespace Game.Tests
             Assert.DoesNotContain("You have received", output);
         }
 
-        // J15
         [Fact]
         public void BannerIsDownloadedShownOpensItsLinkAndClosesByTappingOutside()
         {
@@ -273,7 +266,6 @@ namespace Game.Tests
             Assert.Equal(0, Host.Pref("SELRILIA.NeedRequestBn", "GetInt"));
         }
 
-        // J16
         [Fact]
         public void LobbyPushesRepliesAndNavigation()
         {
@@ -303,7 +295,6 @@ namespace Game.Tests
             Assert.Contains("[scene] SafeScene", output);
         }
 
-        // J17
         [Fact]
         public void ConnectionUpkeepFollowsVariablesBuddiesAdsNoticesAndALostConnection()
         {
@@ -349,7 +340,6 @@ namespace Game.Tests
             Assert.Equal("", Host.Pref("TVP.LoginSession"));
         }
 
-        // J18
         [Fact]
         public void AnnouncementBarScrollsQueuedMessagesAndChipBarCounts()
         {
@@ -374,7 +364,6 @@ namespace Game.Tests
             Assert.Contains("[text] textCurrentChip: 125,019", output);
         }
 
-        // J19
         [Fact]
         public void ChipShopShowsChannelsPackagesTabsAndNotices()
         {

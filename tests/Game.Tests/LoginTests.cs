@@ -1,5 +1,5 @@
 /*
- * Boot and login (J1-J8): what boot saves and where it ends, the login screen's start, play now,
+ * Boot and login: what boot saves and where it ends, the login screen's start, play now,
  * email, Facebook and register sign-in, the game-server login result, and the form switches.
  */
 using System.IO;

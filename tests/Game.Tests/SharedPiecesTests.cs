@@ -1,5 +1,5 @@
 /*
- * The Tien Len table (J30), the shared pieces (J31) and the Facebook example menus (J32).
+ * The Tien Len table, the shared pieces and the Facebook example menus.
  */
 using System.Text.Json.Nodes;
 using Sfs2X.Entities.Data;

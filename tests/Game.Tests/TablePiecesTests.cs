@@ -1,5 +1,5 @@
 /*
- * Hilo table pieces (J26-J28) and the Shan dealing (J29), called as their table's game controller
+ * Hilo table pieces and the Shan dealing, called as their table's game controller
  * would call them: chip buttons, door bet totals, sounds, popup, history, fast-bet counters, the Hilo
  * lobby greeting and table texts; Shan dealing, third cards, points, badges and money results.
  */

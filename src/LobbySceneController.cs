@@ -77,7 +77,7 @@ public class LobbySceneController : MonoBehaviour
         {
             PlayerPrefs.SetInt("SELRILIA.Music", ConstantData.SWITCH_ON);
         }
-        if (PlayerPrefs.GetInt("SELRILIA.Music", 1) == ConstantData.SWITCH_ON)
+        if (PlayerPrefs.GetInt("SELRILIA.Music", ConstantData.SWITCH_ON) == ConstantData.SWITCH_ON)
         {
             LobbyManager.Instance.HasSound = true;
         }

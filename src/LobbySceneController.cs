@@ -268,9 +268,9 @@ public class LobbySceneController : MonoBehaviour
         // safe click receive
         paneInbox.GetComponent<MailScript>().SetOnReceiveCallback((int safeId) =>
         {
-            ISFSObject data1 = CommonUtils.SFSDataParam();
-            data1.PutInt("safeId", safeId);
-            sfs.Send(new ExtensionRequest(ConstantData.EXT_SAFE_RECEIVE, data1));
+            ISFSObject receiveData = CommonUtils.SFSDataParam();
+            receiveData.PutInt("safeId", safeId);
+            sfs.Send(new ExtensionRequest(ConstantData.EXT_SAFE_RECEIVE, receiveData));
         });
         
         //Load buddy notify
@@ -307,15 +307,15 @@ public class LobbySceneController : MonoBehaviour
         OnLoadVipIcon(ServerConnection.Instance.GetUserVip(), profileController.imageVipIcon);
         profileController.SetOnChangeAvatar((int idx) =>
         {
-            ISFSObject data1 = new SFSObject();
-            data1.PutInt(UserDef.USER_AVATAR_TYPE_VARIABLE, idx);
-            sfs.Send(new ExtensionRequest(ConstantData.EXT_CHANGE_AVATAR, data1));
+            ISFSObject data = new SFSObject();
+            data.PutInt(UserDef.USER_AVATAR_TYPE_VARIABLE, idx);
+            sfs.Send(new ExtensionRequest(ConstantData.EXT_CHANGE_AVATAR, data));
         });
         profileController.SetOnChangeName((string name) =>
         {
-            ISFSObject data1 = new SFSObject();
-            data1.PutUtfString("name", name);
-            sfs.Send(new ExtensionRequest(ConstantData.EXT_CHANGE_NAME, data1));
+            ISFSObject data = new SFSObject();
+            data.PutUtfString("name", name);
+            sfs.Send(new ExtensionRequest(ConstantData.EXT_CHANGE_NAME, data));
         });
         yield return new WaitForFixedUpdate();
     }

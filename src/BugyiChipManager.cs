@@ -39,10 +39,7 @@ public class BugyiChipManager : MonoBehaviour {
             listChip.Add(chipCopy);
         }
         StartCoroutine(moveListChipNormal(listChip, posPlayer));
-        yield return new WaitUntil(() => {
-            bool flag = true;
-            return isMoveListDone == flag;
-        });
+        yield return new WaitUntil(() => isMoveListDone);
         
         yield return new WaitForSeconds(1.0f);
         resetChip();

@@ -132,9 +132,9 @@ public class BugyiChipManager : MonoBehaviour {
             listChipDestroy.Add(chipCopy);
         }
 
-        foreach (GameObject object1 in listChipDestroy)
+        foreach (GameObject chip in listChipDestroy)
         {
-            GameObject.Destroy(object1);
+            GameObject.Destroy(chip);
         }
     }
 

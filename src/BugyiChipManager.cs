@@ -39,10 +39,7 @@ public class BugyiChipManager : MonoBehaviour {
             listChip.Add(chipCopy);
         }
         StartCoroutine(moveListChipNormal(listChip, posPlayer));
-        yield return new WaitUntil(() => {
-            bool flag = true;
-            return isMoveListDone == flag;
-        });
+        yield return new WaitUntil(() => isMoveListDone);
         
         yield return new WaitForSeconds(1.0f);
         resetChip();
@@ -135,9 +132,9 @@ public class BugyiChipManager : MonoBehaviour {
             listChipDestroy.Add(chipCopy);
         }
 
-        foreach (GameObject object1 in listChipDestroy)
+        foreach (GameObject chip in listChipDestroy)
         {
-            GameObject.Destroy(object1);
+            GameObject.Destroy(chip);
         }
     }
 

@@ -518,21 +518,21 @@ public class PreloadHandleEvents : MonoBehaviour {
 				String result = www.downloadHandler.text;
 				JSONObject jObject = new JSONObject (result);
 				try{
-					JSONObject tO = jObject.GetField ("bachannel");
+					JSONObject channels = jObject.GetField ("bachannel");
 
 					// "bachannel" maps channel id strings to arrays of amounts, e.g. key "3" with
 					// [10, 20] yields channel 3 with amounts 10 and 20.
-					foreach (string key in tO.keys) {
+					foreach (string key in channels.keys) {
 						PMConfig config = new PMConfig();
-						JSONObject f = tO.GetField (key);
+						JSONObject amounts = channels.GetField (key);
 						// int.Parse throws on a non-numeric key; the catch below logs it and keeps
 						// whatever channels were already parsed.
 						int chanelId = int.Parse (key);
 						config.chanelId = chanelId;
 						config.listAmount = new List<long> ();
 
-						for (int i = 0; i < f.list.Count; i++) {
-							long amount = f.list [i].i;
+						for (int i = 0; i < amounts.list.Count; i++) {
+							long amount = amounts.list [i].i;
 							LobbyManager.Instance.SetConfigBM (chanelId, amount);
 
 							config.listAmount.Add (amount);

@@ -444,10 +444,10 @@ public class PreloadHandleEvents : MonoBehaviour {
 		// both carry the client IP saved under TVP.UserIP.
 		if (LobbyManager.Instance.UserProfile == null) {
 
-			SFSObject boxInfoParams = CommonUtils.SFSDataParam ();
-			boxInfoParams.PutUtfString ("ClientIP", PlayerPrefs.GetString("TVP.UserIP"));
+			SFSObject buddyParams = CommonUtils.SFSDataParam ();
+			buddyParams.PutUtfString ("ClientIP", PlayerPrefs.GetString("TVP.UserIP"));
 			
-			sfs.Send (new ExtensionRequest ("getReqBuddy", boxInfoParams));
+			sfs.Send (new ExtensionRequest ("getReqBuddy", buddyParams));
 
 			SFSObject profileParams = CommonUtils.SFSDataParam ();
 			profileParams.PutUtfString ("ClientIP", PlayerPrefs.GetString("TVP.UserIP"));

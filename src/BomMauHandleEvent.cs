@@ -134,12 +134,12 @@ public class BomMauHandleEvent : MonoBehaviour
             ISFSObject dataContent = (ISFSObject)dataObject.GetSFSObject("data");
             if (dataContent != null && dataContent.ContainsKey("ret") && dataContent.ContainsKey("paymentCateArr"))
             {
-                ISFSArray ret = (SFSArray)dataContent.GetSFSArray("paymentCateArr");
-                if (ret != null)
+                ISFSArray paymentCateArr = (SFSArray)dataContent.GetSFSArray("paymentCateArr");
+                if (paymentCateArr != null)
                 {
-                    for (int i = 0; i < ret.Size(); i++)
+                    for (int i = 0; i < paymentCateArr.Size(); i++)
                     {
-                        ISFSObject payCate = ret.GetSFSObject(i);
+                        ISFSObject payCate = paymentCateArr.GetSFSObject(i);
                         string cateName = payCate.GetUtfString("name");
                         string cateDisplayName = payCate.GetUtfString("displayName");
                         int cateId = payCate.GetInt("id");

@@ -80,7 +80,7 @@ public class BomMauHandleEvent : MonoBehaviour
         int errCode = dataObject.GetInt(ConstantData.EXT_ERROR_CODE);
         if (errCode == 0)
         {
-            ISFSObject content = (ISFSObject)dataObject.GetSFSObject("data");
+            ISFSObject content = dataObject.GetSFSObject("data");
             if (content != null && content.ContainsKey("content"))
             {
                 string contentMessage = content.GetUtfString("content");
@@ -94,7 +94,7 @@ public class BomMauHandleEvent : MonoBehaviour
         int errCode = dataObject.GetInt(ConstantData.EXT_ERROR_CODE);
         if (errCode == 0)
         {
-            ISFSObject content = (ISFSObject)dataObject.GetSFSObject("data");
+            ISFSObject content = dataObject.GetSFSObject("data");
             if (content != null && content.ContainsKey(UserDef.USER_MONEY_VARIABLE))
             {
             }
@@ -106,11 +106,11 @@ public class BomMauHandleEvent : MonoBehaviour
         int errCode = dataObject.GetInt(ConstantData.EXT_ERROR_CODE);
         if (errCode == 0)
         {
-            ISFSObject dataContent = (ISFSObject)dataObject.GetSFSObject("data");
+            ISFSObject dataContent = dataObject.GetSFSObject("data");
             int cateId = -1;
             if (dataContent != null && dataContent.ContainsKey("pm") && dataContent.ContainsKey("cateId"))
             {
-                ISFSArray pmArray = (SFSArray)dataContent.GetSFSArray("pm");
+                ISFSArray pmArray = dataContent.GetSFSArray("pm");
                 cateId = dataContent.GetInt("cateId");
 
                 for (int i = 0; i < pmArray.Size(); i++)
@@ -131,10 +131,10 @@ public class BomMauHandleEvent : MonoBehaviour
         int errCode = dataObject.GetInt(ConstantData.EXT_ERROR_CODE);
         if (errCode == 0)
         {
-            ISFSObject dataContent = (ISFSObject)dataObject.GetSFSObject("data");
+            ISFSObject dataContent = dataObject.GetSFSObject("data");
             if (dataContent != null && dataContent.ContainsKey("ret") && dataContent.ContainsKey("paymentCateArr"))
             {
-                ISFSArray paymentCateArr = (SFSArray)dataContent.GetSFSArray("paymentCateArr");
+                ISFSArray paymentCateArr = dataContent.GetSFSArray("paymentCateArr");
                 if (paymentCateArr != null)
                 {
                     for (int i = 0; i < paymentCateArr.Size(); i++)

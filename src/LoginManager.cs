@@ -69,7 +69,7 @@ public class LoginManager : MonoBehaviour
         ConfigData cfg = new ConfigData();
         cfg.Host = LoginConfig.getKeyHash();
 
-        cfg.Port = 9933;
+        cfg.Port = LoginConfig.PORT;
         cfg.Zone = "ProjectG";
 
         sfs.AddEventListener(SFSEvent.CONNECTION, OnConnection);

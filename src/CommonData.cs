@@ -30,11 +30,11 @@ public class CommonData : MonoBehaviour
     {
         if (!string.IsNullOrEmpty(key) && ConfigClientManager.ClientConfig.mapDesToName.ContainsKey(key))
         {
-            string tKeyValue = ConfigClientManager.ClientConfig.mapDesToName[key];
+            string assetName = ConfigClientManager.ClientConfig.mapDesToName[key];
 
-            if (LoadAssetBundle.Instance.AssetBundleLang.Contains(tKeyValue))
+            if (LoadAssetBundle.Instance.AssetBundleLang.Contains(assetName))
             {
-                Texture2D texture2d = LoadAssetBundle.Instance.AssetBundleLang.LoadAsset<Texture2D>(tKeyValue);
+                Texture2D texture2d = LoadAssetBundle.Instance.AssetBundleLang.LoadAsset<Texture2D>(assetName);
                 // A new centred sprite is built on every call, at 100 pixels per unit.
                 Sprite spriteStore = Sprite.Create(texture2d, new Rect(0.0f, 0.0f, texture2d.width, texture2d.height), new Vector2(0.5f, 0.5f), 100.0f);
                 return spriteStore;

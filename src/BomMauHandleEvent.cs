@@ -80,7 +80,7 @@ public class BomMauHandleEvent : MonoBehaviour
         int errCode = dataObject.GetInt(ConstantData.EXT_ERROR_CODE);
         if (errCode == 0)
         {
-            ISFSObject content = (ISFSObject)dataObject.GetSFSObject("data");
+            ISFSObject content = dataObject.GetSFSObject("data");
             if (content != null && content.ContainsKey("content"))
             {
                 string contentMessage = content.GetUtfString("content");
@@ -94,7 +94,7 @@ public class BomMauHandleEvent : MonoBehaviour
         int errCode = dataObject.GetInt(ConstantData.EXT_ERROR_CODE);
         if (errCode == 0)
         {
-            ISFSObject content = (ISFSObject)dataObject.GetSFSObject("data");
+            ISFSObject content = dataObject.GetSFSObject("data");
             if (content != null && content.ContainsKey(UserDef.USER_MONEY_VARIABLE))
             {
             }
@@ -106,11 +106,11 @@ public class BomMauHandleEvent : MonoBehaviour
         int errCode = dataObject.GetInt(ConstantData.EXT_ERROR_CODE);
         if (errCode == 0)
         {
-            ISFSObject dataContent = (ISFSObject)dataObject.GetSFSObject("data");
+            ISFSObject dataContent = dataObject.GetSFSObject("data");
             int cateId = -1;
             if (dataContent != null && dataContent.ContainsKey("pm") && dataContent.ContainsKey("cateId"))
             {
-                ISFSArray pmArray = (SFSArray)dataContent.GetSFSArray("pm");
+                ISFSArray pmArray = dataContent.GetSFSArray("pm");
                 cateId = dataContent.GetInt("cateId");
 
                 for (int i = 0; i < pmArray.Size(); i++)
@@ -131,15 +131,15 @@ public class BomMauHandleEvent : MonoBehaviour
         int errCode = dataObject.GetInt(ConstantData.EXT_ERROR_CODE);
         if (errCode == 0)
         {
-            ISFSObject dataContent = (ISFSObject)dataObject.GetSFSObject("data");
+            ISFSObject dataContent = dataObject.GetSFSObject("data");
             if (dataContent != null && dataContent.ContainsKey("ret") && dataContent.ContainsKey("paymentCateArr"))
             {
-                ISFSArray ret = (SFSArray)dataContent.GetSFSArray("paymentCateArr");
-                if (ret != null)
+                ISFSArray paymentCateArr = dataContent.GetSFSArray("paymentCateArr");
+                if (paymentCateArr != null)
                 {
-                    for (int i = 0; i < ret.Size(); i++)
+                    for (int i = 0; i < paymentCateArr.Size(); i++)
                     {
-                        ISFSObject payCate = ret.GetSFSObject(i);
+                        ISFSObject payCate = paymentCateArr.GetSFSObject(i);
                         string cateName = payCate.GetUtfString("name");
                         string cateDisplayName = payCate.GetUtfString("displayName");
                         int cateId = payCate.GetInt("id");

@@ -603,8 +603,8 @@ public class ServerConnection : MonoBehaviour
     public bool GetIsMau()
     {
         bool isMau = false;
-        int isMauCount = LobbyManager.Instance.BomMauChanelInfos.Count;
-        if(isMauCount == 0)
+        int bomMauChannelCount = LobbyManager.Instance.BomMauChanelInfos.Count;
+        if(bomMauChannelCount == 0)
         {
             isMau = false;
         }else if (CheckIsValid(UserDef.USER_IS_MAU) && Instance.GetUserVip() >= LobbyManager.Instance.UserConfig.auto_level)

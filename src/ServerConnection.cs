@@ -165,7 +165,7 @@ public class ServerConnection : MonoBehaviour
             int errorCode = param.GetInt(ConstantData.EXT_ERROR_CODE);
             if (errorCode == 0)
             {
-                ISFSObject dataObject = (SFSObject)param.GetSFSObject("data");
+                ISFSObject dataObject = param.GetSFSObject("data");
                 if (dataObject != null && dataObject.ContainsKey("totalChipsReceived") && dataObject.ContainsKey("totalRemaining"))
                 {
                     GUIManager.Instance.NotifyGUIEvent(GUIEvent.GUI_LIFE_TIME_FREE_CHIP, dataObject);
@@ -196,7 +196,7 @@ public class ServerConnection : MonoBehaviour
         int errorCode = dataObject.GetInt(ConstantData.EXT_ERROR_CODE);
         if (errorCode == 0)
         {
-            ISFSObject data = (SFSObject)dataObject.GetSFSObject("data");
+            ISFSObject data = dataObject.GetSFSObject("data");
             if (data != null && data.ContainsKey("money") && data.ContainsKey("totalRemaining"))
             {
                 long money = data.GetLong("money");

@@ -77,16 +77,16 @@ public class ResourceManager : MonoBehaviour
         }
         else
         {
-            String json = www.downloadHandler.text;
-            if (json == "MM")
+            String countryCode = www.downloadHandler.text;
+            if (countryCode == "MM")
             {
                 this.languageGetFromIp = "my";
             }
-            else if (json == "TH")
+            else if (countryCode == "TH")
             {
                 this.languageGetFromIp = "th";
             }
-            else if (json == "ID")
+            else if (countryCode == "ID")
             {
                 this.languageGetFromIp = "id";
             }

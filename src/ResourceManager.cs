@@ -168,7 +168,7 @@ public class ResourceManager : MonoBehaviour
             bool isFolderLangInData = IsPathInFolder(Application.persistentDataPath, folderLang);
             if (isFolderLangInData && !Directory.Exists(folderLang))
             {
-                DirectoryInfo di = Directory.CreateDirectory(folderLang);
+                Directory.CreateDirectory(folderLang);
             }
             int countDown = 0;
             foreach (SpriteEntity spriteInfo in languagePacket.data)

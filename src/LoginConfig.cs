@@ -43,29 +43,29 @@ public class LoginConfig : MonoBehaviour {
 	// play now url
 	public static string GetLoginSDKUrl() {
 
-        return "https://passport.contoso.example" + "/login-sdk/";
+        return PASSPORT_URL + "/login-sdk/";
     }
 	public static string GetPlayNowUrl() {
-        return "https://passport.contoso.example" + "/login-now/";
+        return PASSPORT_URL + "/login-now/";
     }
 
 	public static string GetLoginFacebookUrl() {
-        return "https://passport.contoso.example" + "/login-fb/";
+        return PASSPORT_URL + "/login-fb/";
     }
 
 	public static string GetRegisterUrl() {
-        return "https://passport.contoso.example" + "/register/";
+        return PASSPORT_URL + "/register/";
     }
 
 	public static string GetLogoutUrl() {
-        return "https://passport.contoso.example" + "/logout/";
+        return PASSPORT_URL + "/logout/";
     }
 
 	public static string GetUserConfigJsonUrl()
 	{
 		// Builds config/<version>/rs.json on the config host, e.g. version "1.2.0" reads
 		// config/1.2.0/rs.json.
-		return "https://config.fabrikam.example" + "/config/" + Application.version + "/" + configUserFileName;
+		return CONFIG_URL + "/" + Application.version + "/" + configUserFileName;
     }
 
 	public static string GetIAPValidateUrl() {

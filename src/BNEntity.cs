@@ -18,7 +18,7 @@ public class BNEntity
         string folder = "BN";
         if (!Directory.Exists(Application.persistentDataPath + "/" + folder))
         {
-            DirectoryInfo di = Directory.CreateDirectory(Application.persistentDataPath + "/" + folder);
+            Directory.CreateDirectory(Application.persistentDataPath + "/" + folder);
         }
         string path = Application.persistentDataPath + "/" + folder + "/" + Path.GetFileName(this.nameLocal);
         return path;
